@@ -1,0 +1,152 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Data;
+
+public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
+{
+    DataTable dtdata = new DataTable();
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (IsPostBack == false)
+        {
+            BindYear(ref ddlYear);
+            FunctionClassObj.SelectDropDown(ref ddlYear, System.DateTime.Now.ToString("yyyy"));
+            FunctionClassObj.BindDropDown(ref ddlrsm, "", "select distinct Rsm_name,Rsm_name from process_258_master");
+            FunctionClassObj.BindDropDown(ref ddldealercode, "", "select distinct dealer_code,dealer_code from process_258_master");
+            FunctionClassObj.BindDropDown(ref ddlcity, "", "select distinct city,city from process_190_master");
+            FunctionClassObj.BindDropDown(ref ddllblname, "", "select Supervisor_Name,Supervisor_Name from process_190_master");
+            visible();
+        }
+    }
+    private void visible()
+    {
+        RSM.Visible = true;
+        DealerCode.Visible = true;
+        employeetype.Visible = true;
+        name.Visible = true;
+        City.Visible = false;
+        year.Visible = true;
+        period.Visible = true;
+        Zone.Visible = true;
+    }
+    public void BindYear(ref DropDownList ddl)
+    {
+        Int32 startYear = 2015;
+        Int32 i = startYear;
+        int lastyear = Convert.ToInt32(System.DateTime.Now.ToString("yyyy"));
+        ddl.Items.Add(startYear.ToString());
+        for(i = 2015; i <lastyear; i++)
+        {
+            ddl.Items.Add((i+1).ToString());
+        }
+   }
+
+    protected void ddlregion_SelectedIndexChanged(object sender, EventArgs e)
+    {
+        if (ddlregion.Text == "Dealer Summary")
+        {
+            employeetype.Visible = false;
+            name.Visible = false;
+            ddlemployeetype.SelectedIndex = 0;
+            ddllblname.SelectedIndex = 0;
+            SelectedIndex();
+        }
+        else if (ddlregion.Text == "City Summary")
+        {
+            RSM.Visible = false;
+            DealerCode.Visible = false;
+            employeetype.Visible = false;
+            name.Visible = false;
+            City.Visible = true;
+
+            SelectedIndex();
+        }
+        else if (ddlregion.Text == "Zone Summary")
+        {
+            RSM.Visible = false;
+            DealerCode.Visible = false;
+            employeetype.Visible = false;
+            name.Visible = false;
+            SelectedIndex();
+
+        }
+        else if (ddlregion.Text == "RSM Summary")
+        {
+            DealerCode.Visible = false;
+            employeetype.Visible = false;
+            name.Visible = false;
+            SelectedIndex();
+
+        }
+        else if (ddlregion.Text == "Employee Summary")
+        {
+            visible();
+            SelectedIndex();
+
+        }        
+    }
+    private void SelectedIndex()
+    {
+        ddlrsm.SelectedIndex = 0;
+        ddldealercode.SelectedIndex = 0;
+        ddlemployeetype.SelectedIndex = 0;
+        ddlcity.SelectedIndex = 0;
+        ddllblname.SelectedIndex = 0;
+        ddlYear.SelectedIndex = 0;
+        ddlperiod.SelectedIndex = 0;
+    }
+    protected void btnsearch_Click(object sender, EventArgs e)
+    {
+        BindData();
+    }
+
+    private void BindData()
+    {
+        String Sqlstr = String.Empty;
+        String condition = string.Empty;
+        string str1 = string.Empty;
+        string aas1 = String.Empty;
+
+        Sqlstr = "";
+        TrendName.Text = ddlregion.Text;
+        condition = condition + " and year(start_time)=" + ddlYear.Text.ToString();
+        if (ddlrsm.SelectedIndex > 0)
+        {
+            condition = condition + " and RSM_NAME=" + ddlrsm.SelectedValue.ToString();
+        }
+        else if (ddldealercode.SelectedIndex > 0)
+        {
+            condition = condition + " and process_258_master.Dealer_Code=" + ddldealercode.SelectedValue.ToString();
+        }
+        else if (ddlzone.SelectedIndex > 0)
+        {
+            condition = condition + " and Region=" + ddlzone.SelectedValue.ToString();
+        }
+        else if (ddllblname.SelectedIndex > 0)
+        {
+            condition = condition + " and Supervisor_Name=" + ddllblname.SelectedValue.ToString();
+        }
+        else if (ddlperiod.SelectedIndex > 0)
+        {
+            condition = condition + " and month(start_time)=" + ddlperiod.SelectedValue.ToString();
+
+        }
+        if (ddlregion.Text == "Employee Summary" || ddlregion.Text == "Dealer Summary" || ddlregion.Text == "City Summary" || ddlregion.Text == "Zone Summary" || ddlregion.Text == "RSM Summary")
+        {
+            aas1 = string.Empty;
+            aas1 = condition;
+        }; 
+        Sqlstr = "EXEC sp_ServiceSummaryReport '" + ddlregion.Text.Replace("'", "''") + "','" + aas1.Replace("'", "''") + "'";
+        dtdata = FunctionClassObj.GetData("", Sqlstr);
+        GridView1.DataSource = dtdata;
+        GridView1.DataBind();       
+    }
+    protected void GridView1_PageIndexChanging(object sender, GridViewPageEventArgs e)
+    {
+        GridView1.PageIndex = e.NewPageIndex;
+        BindData();
+    }
+}

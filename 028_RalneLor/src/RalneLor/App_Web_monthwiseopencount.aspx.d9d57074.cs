@@ -1,0 +1,100 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+public class Admin_Reports_MonthWiseOpenCount : MyDataPage, IRequiresSessionState
+{
+    protected Label lblMsg;
+    protected GridView GridView1;
+    protected UpdatePanel UpdatePanel1;
+    protected UpdateProgress UpdateProgress1;
+
+    public new ReportMasterPage Master
+    {
+        get { return (ReportMasterPage)base.Master; }
+    }
+
+    public override void VerifyRenderingInServerForm(Control control)
+    {
+    }
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (!IsPostBack)
+        {
+            if (Request.QueryString["PandaCode"] != null)
+                return;
+
+            if (Session["UserType"].ToString() == "ADMIN" || Session["UserType"].ToString() == "DEALER")
+            {
+                GetData("Show");
+            }
+
+        }
+    }
+
+    private void GetData(string sType)
+    {
+        try
+        {
+            string sSQL = "";
+           
+                sSQL = " EXEC Sp_MonthWiseOpenCount";
+        
+            if (sType == "Show")
+            {
+                GridView1.Columns[1].Visible = GridView1.Columns[2].Visible = true;
+                GridView1.DataSource = dtTemp = FunctionClassObj.GetData("", sSQL);
+                GridView1.DataBind();
+                if (GridView1.Rows.Count <= 0)
+                {
+                    lblMsg.Text = "No. Record found !!";
+                }
+            }
+            else
+            {
+                GridView GridView2 = new GridView();
+                GridView2.DataSource = FunctionClassObj.GetData("", sSQL);
+                GridView2.DataBind();
+                if (GridView2.Rows.Count <= 0)
+                {
+                    lblMsg.Text = "No. Record found !!";
+                }
+                else
+                {
+                    ExportData(GridView2, "Data.xls", "Excel");
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            lblMsg.Text = ex.Message;
+        }
+    }
+
+
+    protected void GridView1_RowDataBound(object sender, GridViewRowEventArgs e)
+    {
+        switch (e.Row.RowType)
+        {
+            case DataControlRowType.DataRow:
+                break;
+        }
+    }
+
+    protected void lnkMasterId_Click(object sender, EventArgs e)
+    {
+        LinkButton lnl = ((LinkButton)sender);
+        if (lnl != null)
+        {
+            ScriptManager.RegisterClientScriptBlock(this, GetType(), "Add Remarks", "window.open('UpdateRecord.aspx?MasterId=" + lnl.CommandArgument + "','','width=1200px,height=800px,scrollbars=1')", true);
+        }
+    }
+}
