@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Data;
 public class login : MyDataPage, System.Web.SessionState.IRequiresSessionState
 {
     protected System.Web.UI.HtmlControls.HtmlLink Link1;

@@ -1,0 +1,40 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+/// <summary>
+/// Base of every page: the shared helper object, two work tables, the Excel export and the user log.
+/// </summary>
+public class MyDataPage : Page
+{
+    protected FunciotnClass FunctionClassObj = new FunciotnClass();
+    protected DataTable dtTemp = new DataTable();
+    protected DataTable dtMain = new DataTable();
+
+    /// <summary>Sends the grid to the browser as an Excel download (an HTML table saved as .xls).</summary>
+    public void ExportData(GridView grid, string fileName, string type)
+    {
+        Response.Clear();
+        Response.Buffer = true;
+        Response.AddHeader("content-disposition", "attachment;filename=" + fileName);
+        Response.Charset = "";
+        Response.ContentType = type == "Excel" ? "application/vnd.ms-excel" : "application/octet-stream";
+        using (StringWriter sw = new StringWriter())
+        using (HtmlTextWriter hw = new HtmlTextWriter(sw))
+        {
+            grid.AllowPaging = false;
+            grid.RenderControl(hw);
+            Response.Write(sw.ToString());
+        }
+        Response.Flush();
+        Response.End();
+    }
+
+    /// <summary>Records the signed-in user's action in PORTAL_User_Log.</summary>
+    public void AddUserLog(string action)
+    {
+        FunctionClassObj.ExecuteCommand("", "INSERT INTO PORTAL_User_Log(User_Id,Action,Log_Date,IP_Address) VALUES (" + FunctionClassObj.StringToInt(Convert.ToString(Session["UserId"])) + ",'" + action.Replace("'", "''") + "',GETDATE(),'" + Request.UserHostAddress.Replace("'", "''") + "')");
+    }
+}
