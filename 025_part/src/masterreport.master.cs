@@ -44,6 +44,7 @@ public class ReportMasterPage : System.Web.UI.MasterPage
         if (Session["UserId"] == null)
         {
             Response.Redirect("~/LoginMessage.aspx", false);
+            return;
         }
 
         if (Request.UserAgent.IndexOf("AppleWebKit") > 0)

@@ -1,0 +1,36 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/015_part/src/ServiceHome.aspx.cs" Inherits="ServiceHome" %>
+<%@ Register TagPrefix="uc" TagName="Menu" Src="~/MenuControl/ServiceMenu.ascx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title>Service Dashboard</title></head>
+<body>
+<form id="form1" runat="server">
+<uc:Menu ID="Menu1" runat="server" />
+<h2>Service Dashboard - <asp:Label ID="MonthYear" runat="server" /></h2>
+<div id="AdminDiv" runat="server">
+<asp:LinkButton ID="btnNational" runat="server" Text="National" CssClass="blue_button_right2 active" OnClick="btnNational_Click" />
+<asp:LinkButton ID="btnEast" runat="server" Text="East" CssClass="blue_button_right2" OnClick="btnNational_Click" />
+<asp:LinkButton ID="btnWest" runat="server" Text="West" CssClass="blue_button_right2" OnClick="btnNational_Click" />
+<asp:LinkButton ID="btnNorth" runat="server" Text="North" CssClass="blue_button_right2" OnClick="btnNational_Click" />
+<asp:LinkButton ID="btnSouth" runat="server" Text="South" CssClass="blue_button_right2" OnClick="btnNational_Click" />
+</div>
+<div id="DealerDiv" runat="server">Dealer view</div>
+<table>
+<tr><td>NPS</td><td><div id="QTNPChart" runat="server" class="chart"></div><asp:HiddenField ID="QTNPChartColor" runat="server" /> <asp:Image ID="QTNPIMG" runat="server" /></td></tr>
+<tr><td>Hot alerts %</td><td><div id="HotAlerts" runat="server" class="chart"></div><asp:HiddenField ID="HotAlertsColor" runat="server" /> <asp:Image ID="HAIMG" runat="server" /></td></tr>
+<tr><td>FIRFT %</td><td><div id="QTFIRFTChart" runat="server" class="chart"></div></td></tr>
+<tr><td>Sample</td><td><asp:Label ID="HASAMPLE" runat="server" /></td></tr>
+<tr><td>NPS sample</td><td><asp:Label ID="QTNPSAMPEL" runat="server" /></td></tr>
+<tr><td>FIRFT sample</td><td><asp:Label ID="FIRFTSample" runat="server" /></td></tr>
+</table>
+<table><tr><th></th><th>MTD</th><th>YTD</th></tr>
+<tr><td>Hot alerts</td><td><asp:Label ID="HAMTD" runat="server" /></td><td><asp:Label ID="HAYTD" runat="server" /></td></tr>
+<tr><td>Open</td><td><asp:Label ID="HAMTDOPEN" runat="server" /> <asp:Label ID="HAMMTDOPEN" runat="server" /></td><td><asp:Label ID="HAYTDOPEN" runat="server" /> <asp:Label ID="HAMMYTDOPEN" runat="server" /></td></tr>
+<tr><td>Closed</td><td><asp:Label ID="HAMTDCLOSE" runat="server" /> <asp:Label ID="HAMMTDCLOSE" runat="server" /></td><td><asp:Label ID="HAYTDCLOSE" runat="server" /> <asp:Label ID="HAMYTDCLOSE" runat="server" /></td></tr>
+<tr><td>Ageing</td><td><asp:Label ID="HAMMTDAGING" runat="server" /></td><td><asp:Label ID="HAMYTDAGING" runat="server" /></td></tr>
+<tr><td>TAT</td><td><asp:Label ID="HAMMTDTAT" runat="server" /></td><td><asp:Label ID="HAMYTDTAT" runat="server" /></td></tr>
+</table>
+<p>Question figures (MTD, YTD): <asp:HiddenField ID="MTD1" runat="server" /><asp:HiddenField ID="YTD1" runat="server" /> <asp:HiddenField ID="MTD2" runat="server" /><asp:HiddenField ID="YTD2" runat="server" /> <asp:HiddenField ID="MTD3" runat="server" /><asp:HiddenField ID="YTD3" runat="server" /> <asp:HiddenField ID="MTD4" runat="server" /><asp:HiddenField ID="YTD4" runat="server" /> <asp:HiddenField ID="MTD5" runat="server" /><asp:HiddenField ID="YTD5" runat="server" /> <asp:HiddenField ID="MTD6" runat="server" /><asp:HiddenField ID="YTD6" runat="server" /> <asp:HiddenField ID="MTD7" runat="server" /><asp:HiddenField ID="YTD7" runat="server" /></p>
+</form>
+</body>
+</html>
