@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using System.Web.UI.DataVisualization.Charting;
 
 public partial class CustomerReportService_ZoneTrend : MyDataPage
 {

@@ -1,4 +1,3 @@
-using Sample.Core;
 using System;
 using System.Data;
 using System.Web;
