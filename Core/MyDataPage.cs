@@ -32,6 +32,11 @@ public class MyDataPage : Page
         Response.End();
     }
 
+    /// <summary>ExportData renders grids outside the form, so rendering is not tied to it.</summary>
+    public override void VerifyRenderingInServerForm(Control control)
+    {
+    }
+
     /// <summary>Records the signed-in user's action in PORTAL_User_Log.</summary>
     public void AddUserLog(string action)
     {

@@ -186,6 +186,7 @@ CREATE TABLE Process_190_Master (
     AlternatePhone1 NVARCHAR(200),
     AlternatePhone2 NVARCHAR(200),
     Fullvin NVARCHAR(200),
+    Full_VIN NVARCHAR(200),
     Dealer_Code NVARCHAR(200),
     DealerName NVARCHAR(200),
     City NVARCHAR(200),

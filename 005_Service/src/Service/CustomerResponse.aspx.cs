@@ -33,11 +33,11 @@ public partial class Service_CustomerResponse  : MyDataPage
             }
             else if (txtfromDate.Text != "")
             {
-                filter = filter + " AND Start_Time>=''" + FunctionClassObj.DateToMDY(txtfromDate.Text.Trim().Replace("'", "''")) + " 00:00''";
+                filter = filter + " AND Start_Time>='" + FunctionClassObj.DateToMDY(txtfromDate.Text.Trim().Replace("'", "''")) + " 00:00'";
             }
             else if (txttodate.Text != "")
             {
-                filter = filter + " AND Start_Time<=''" + FunctionClassObj.DateToMDY(txttodate.Text.Trim().Replace("'", "''")) + " 23:59''";
+                filter = filter + " AND Start_Time<='" + FunctionClassObj.DateToMDY(txttodate.Text.Trim().Replace("'", "''")) + " 23:59'";
             }
             if (ddlMOnth.SelectedIndex > 0)
             {
@@ -48,13 +48,13 @@ public partial class Service_CustomerResponse  : MyDataPage
                 filter += (HA_Status.SelectedValue == "OPEN") ? "AND (ClosingDate IS NULL )" : " AND (ClosingDate Is not Null)";
             }
 
-            if (ddlmodel.SelectedIndex > 0) { filter = filter + " AND Model=''" + ddlmodel.SelectedItem.ToString().Replace("'", "''") + "''"; }
+            if (ddlmodel.SelectedIndex > 0) { filter = filter + " AND Model='" + ddlmodel.SelectedItem.ToString().Replace("'", "''") + "'"; }
 
-            if (txtvin.Text.Trim() != "") { filter = filter + " AND Full_VIN=''" + txtvin.Text.Trim().Replace("'", "''") + "''"; }
+            if (txtvin.Text.Trim() != "") { filter = filter + " AND Full_VIN='" + txtvin.Text.Trim().Replace("'", "''") + "'"; }
 
             if (txtRegistartion.Text != "") { filter = filter + filter; }
 
-            if (txtphonenumber.Text != "") { filter = filter + " And Phone_No=''" + txtphonenumber.Text.Trim().Replace("'", "''") + "''"; }
+            if (txtphonenumber.Text != "") { filter = filter + " And Phone_No='" + txtphonenumber.Text.Trim().Replace("'", "''") + "'"; }
 
 
 

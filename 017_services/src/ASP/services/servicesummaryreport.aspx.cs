@@ -115,7 +115,7 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
         condition = condition + " and year(start_time)=" + ddlYear.Text.ToString();
         if (ddlrsm.SelectedIndex > 0)
         {
-            condition = condition + " and RSM_NAME=" + ddlrsm.SelectedValue.ToString();
+            condition = condition + " and RSM_NAME='" + ddlrsm.SelectedValue.ToString() + "'";
         }
         else if (ddldealercode.SelectedIndex > 0)
         {
@@ -123,11 +123,11 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
         }
         else if (ddlzone.SelectedIndex > 0)
         {
-            condition = condition + " and Region=" + ddlzone.SelectedValue.ToString();
+            condition = condition + " and Region='" + ddlzone.SelectedValue.ToString() + "'";
         }
         else if (ddllblname.SelectedIndex > 0)
         {
-            condition = condition + " and Supervisor_Name=" + ddllblname.SelectedValue.ToString();
+            condition = condition + " and Supervisor_Name='" + ddllblname.SelectedValue.ToString() + "'";
         }
         else if (ddlperiod.SelectedIndex > 0)
         {
