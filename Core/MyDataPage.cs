@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Web.UI;
@@ -30,6 +31,19 @@ public class MyDataPage : Page
         }
         Response.Flush();
         Response.End();
+    }
+
+    /// <summary>Mono writes __PREVIOUSPAGE URL-encoded but compares it with the decoded path, so a postback from a
+    /// page in a folder with a space ("Customer Reports") would pass for a cross-page post and lose its events.</summary>
+    protected override NameValueCollection DeterminePostBackMode()
+    {
+        NameValueCollection data = base.DeterminePostBackMode();
+        if (data != null && data["__PREVIOUSPAGE"] != null && data["__PREVIOUSPAGE"] == Request.Url.AbsolutePath)
+        {
+            data = new NameValueCollection(data);
+            data["__PREVIOUSPAGE"] = Request.FilePath;
+        }
+        return data;
     }
 
     /// <summary>ExportData renders grids outside the form, so rendering is not tied to it.</summary>

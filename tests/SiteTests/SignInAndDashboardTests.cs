@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Sign-in, the chooser, the two dashboards, the menus and the master page, on tests/data/test_data.sql.</summary>
+public class SignInAndDashboardTests
+{
+    static List<string> MenuLinks(Browser page) =>
+        Regex.Matches(page.Html, "<a href=\"([^\"]*)\"><img[^>]*/>([^<]*)</a>").Select(m => m.Groups[2].Value + "=" + m.Groups[1].Value).ToList();
+
+    [Fact]
+    public void SignInRefusesAWrongPasswordAndAnUntickedPrivacyBox()
+    {
+        Assert.Equal("Invalid User Name or Password !!", Browser.SignIn("admin", "admin@124").TextOf("ErrorMessage"));
+        Assert.Equal("Please read Privacy & Disclaimer !!", Browser.SignIn("admin", "admin@123", privacy: false).TextOf("ErrorMessage"));
+    }
+
+    [Fact]
+    public void SignInGoesToTheChooserAndAnAgentToItsApprovals()
+    {
+        Assert.EndsWith("/ServiceandSales.aspx", Browser.SignIn("admin", "admin@123").Url);
+        Assert.EndsWith("/Customer%20Reports/AgentApproval.aspx", Browser.SignIn("agent", "agent@123").Url);
+    }
+
+    [Fact]
+    public void AReportWithoutSessionSendsTheVisitorToTheLoginMessage()
+    {
+        var page = new Browser().Get("/CustomerReportService/ZoneWiseTrend.aspx");
+        Assert.EndsWith("/LoginMessage.aspx", page.Url);
+        Assert.Contains("not signed in", page.PageText);
+    }
+
+    [Fact]
+    public void TheChooserLinksBothHomesKeepingThePandaCode()
+    {
+        var page = Browser.SignIn("admin", "admin@123").Get("/ServiceandSales.aspx?PandaCode=10001");
+        Assert.Contains("href=\"Home.aspx?PandaCode=10001\"", page.Html);
+        Assert.Contains("href=\"ServiceHome.aspx?PandaCode=10001\"", page.Html);
+    }
+
+    [Fact]
+    public void TheSalesDashboardShowsTheNationalFiguresAndAZoneOnItsButton()
+    {
+        var page = Browser.SignIn("admin", "admin@123").Get("/Home.aspx");
+        // 7 surveys: NPS (3 - 1 + 0.75 - 0.75 - 1) * 100 / 7 = 14, hot alerts 3 / 7 = 43 %, 2 open, 1 closed after 3 days.
+        Assert.Equal(new[] { "14", "43", "7", "3", "2", "1", "3" },
+            new[] { "QTNPChart", "HotAlerts", "HASAMPLE", "HAMTD", "HAMTDOPEN", "HAMTDCLOSE", "HAMYTDTAT" }.Select(page.TextOf));
+        Assert.Equal("Red", page.ValueOf("QTNPChartColor"));
+        Assert.Equal("14.29", page.ValueOf("MTD1"));
+        page.Post("btnEast");
+        Assert.Equal(new[] { "50", "25", "4" }, new[] { "QTNPChart", "HotAlerts", "HASAMPLE" }.Select(page.TextOf));
+    }
+
+    [Fact]
+    public void ADealerSeesItsOwnFiguresAndRanking()
+    {
+        var page = Browser.SignIn("10001", "dealer@123").Get("/Home.aspx");
+        Assert.Equal("50", page.TextOf("QTNPChart"));
+        Assert.Equal("(1 out of 1 in country)", page.TextOf("DlrRankingcOUNTRY"));
+        Assert.DoesNotContain("id=\"AdminDiv\"", page.Html);
+    }
+
+    [Fact]
+    public void TheServiceDashboardShowsTheNationalFiguresAndAZoneOnItsButton()
+    {
+        var page = Browser.SignIn("admin", "admin@123").Get("/ServiceHome.aspx");
+        // 5 responses: NPS 20, hot alerts 2 / 5 = 40 %, FIRFT 3 / 5 = 60 %.
+        Assert.Equal(new[] { "20", "40", "60", "5" }, new[] { "QTNPChart", "HotAlerts", "QTFIRFTChart", "HASAMPLE" }.Select(page.TextOf));
+        page.Post("btnEast");
+        Assert.Equal(new[] { "88", "0", "100", "2" }, new[] { "QTNPChart", "HotAlerts", "QTFIRFTChart", "HASAMPLE" }.Select(page.TextOf));
+    }
+
+    [Fact]
+    public void TheMenusOfferWhatTheUserHasRightsToAsWorkingLinks()
+    {
+        var admin = Browser.SignIn("admin", "admin@123").Get("/Home.aspx");
+        Assert.Equal(new[] { "Sales Dashboard=../Home.aspx", "Dealer Impact Trends=../Report/Trends.aspx", "Customer Reports=../Customer Reports/CustomerReports.aspx" }, MenuLinks(admin));
+        var dealer = Browser.SignIn("10001", "dealer@123").Get("/ServiceHome.aspx");
+        Assert.Equal(new[] { "Service Dashboard=../ServiceHome.aspx", "Zone Wise Trend=../CustomerReportService/ZoneWiseTrend.aspx" }, MenuLinks(dealer));
+        Assert.Equal("Zone Wise Trend", dealer.Get("/CustomerReportService/ZoneWiseTrend.aspx").TextOf("lblPageName"));
+    }
+
+    [Fact]
+    public void TheMasterPageNamesThePageAndTheUserOrTheDealerOfAPandaCode()
+    {
+        var page = Browser.SignIn("10001", "dealer@123").Get("/Report/Trends.aspx");
+        Assert.Equal("Dealer Impact Trends", page.TextOf("lblPageName"));
+        Assert.Equal("Alpha Motors", page.TextOf("loginName"));
+        Assert.Contains("menu_report.png", page.Html);
+        var panda = Browser.SignIn("admin", "admin@123").Get("/CustomerReportService/ZoneWiseTrend.aspx?PandaCode=10001");
+        Assert.Equal("Alpha Motors", panda.TextOf("loginName"));
+    }
+}
