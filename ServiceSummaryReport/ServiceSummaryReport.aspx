@@ -11,5 +11,5 @@ Summary <asp:DropDownList ID="ddlregion" runat="server" AutoPostBack="true" OnSe
 <div id="Zone" runat="server">Zone <asp:DropDownList ID="ddlzone" runat="server"><asp:ListItem Value="">--Select--</asp:ListItem><asp:ListItem>East</asp:ListItem><asp:ListItem>West</asp:ListItem><asp:ListItem>North</asp:ListItem><asp:ListItem>South</asp:ListItem></asp:DropDownList></div>
 <asp:Button ID="btnsearch" runat="server" Text="Search" OnClick="btnsearch_Click" />
 <h3><asp:Label ID="TrendName" runat="server" /></h3>
-<asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true" AllowPaging="true" PageSize="5" OnPageIndexChanging="GridView1_PageIndexChanging" />
+<asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true" AllowPaging="true" PageSize="2" OnPageIndexChanging="GridView1_PageIndexChanging" />
 </asp:Content>

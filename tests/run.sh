@@ -11,8 +11,9 @@ for i in $(seq 1 60); do
     curl -sf -o /dev/null http://127.0.0.1:8080/LoginMessage.aspx && break
     sleep 1
 done
-dotnet test "$ROOT/tests/SiteTests" -nologo --logger "console;verbosity=normal"
-STATUS=$?
+dotnet test "$ROOT/tests/SiteTests" -nologo --logger "console;verbosity=normal" | tee "$ROOT/run/test-output.log"
+STATUS=${PIPESTATUS[0]}
+echo "$(grep -c '^ *Passed ' "$ROOT/run/test-output.log") passed, $(grep -c '^ *Failed ' "$ROOT/run/test-output.log") failed"
 kill "$SITE"
 wait "$SITE"
 exit $STATUS
