@@ -25,7 +25,6 @@ public class MyDataPage : Page
         using (StringWriter sw = new StringWriter())
         using (HtmlTextWriter hw = new HtmlTextWriter(sw))
         {
-            grid.AllowPaging = false;
             grid.RenderControl(hw);
             Response.Write(sw.ToString());
         }

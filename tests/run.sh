@@ -3,7 +3,7 @@
 set -uo pipefail
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 dotnet build "$ROOT/build/Site.slnx" -nologo -v q || exit 1
-mkdir -p "$ROOT/run"
+rm -rf "$ROOT/run/test" && mkdir -p "$ROOT/run"
 export SITE_DB="$ROOT/run/test/survey.db"
 SITE_DATA="$ROOT/tests/data/test_data.sql" SITE_RUN="$ROOT/run/test" "$ROOT/start.sh" > "$ROOT/run/test-site.log" 2>&1 &
 SITE=$!
