@@ -52,18 +52,6 @@ def tokenize(sql):
     return out
 
 
-def quote(value):
-    if value is None:
-        return "NULL"
-    if isinstance(value, (int, float)):
-        return repr(value)
-    return "'" + str(value).replace("'", "''") + "'"
-
-
-def unquote(text):
-    return text[1:-1].replace("''", "'")
-
-
 def solid(tokens):
     return [t for t in tokens if t[0] != "ws"]
 
@@ -149,9 +137,9 @@ def stringy(seg):
         return seg[0][0] == "str"
     if u == "CASE":
         return any(seg[k][0] == "str" and upper(seg[k - 1]) in ("THEN", "ELSE") for k in range(1, len(seg)))
-    if u in ("CONVERT", "CAST"):
+    if u == "CONVERT":
         return any(upper(t) in TEXT_TYPES for t in seg)
-    return u in ("ISNULL", "COALESCE") and any(t[0] == "str" for t in seg)
+    return u == "ISNULL" and any(t[0] == "str" for t in seg)
 
 
 def mark_concat(tokens):
@@ -176,14 +164,10 @@ def convert_type(type_tokens, expr, style):
     args = [t[1] for t in type_tokens if t[0] == "num"]
     if name in ("DECIMAL", "NUMERIC"):
         return "ROUND(CAST(%s AS REAL),%s)" % (expr, args[1] if len(args) > 1 else "0")
-    if name in ("FLOAT", "REAL", "MONEY"):
-        return "CAST(%s AS REAL)" % expr
-    if name in ("INT", "BIGINT", "SMALLINT", "BIT"):
+    if name == "INT":
         return "CAST(%s AS INTEGER)" % expr
     if name == "DATE":
         return "date(%s)" % expr
-    if name in ("DATETIME", "SMALLDATETIME"):
-        return "datetime(%s)" % expr
     if style == "103":
         return "strftime('%%d/%%m/%%Y',%s)" % expr
     if style == "108":
@@ -200,24 +184,16 @@ def rewrite_call(name, args):
         return "datetime('now','localtime')"
     if name in DATE_PARTS:
         return "CAST(strftime('%s',%s) AS INTEGER)" % (DATE_PARTS[name], a[0])
-    if name == "LEN":
-        return "length(%s)" % a[0]
-    if name == "SCOPE_IDENTITY":
-        return "last_insert_rowid()"
-    unit = a[0].upper() if a else ""
-    if name == "DATEDIFF":
-        if unit in ("MM", "M", "MONTH"):
-            return "((CAST(strftime('%%Y',%s) AS INTEGER)*12+CAST(strftime('%%m',%s) AS INTEGER))-(CAST(strftime('%%Y',%s) AS INTEGER)*12+CAST(strftime('%%m',%s) AS INTEGER)))" % (a[2], a[2], a[1], a[1])
+    if name == "DATEDIFF":  # DATEDIFF(DD, a, b): day boundaries crossed
         return "CAST(julianday(date(%s))-julianday(date(%s)) AS INTEGER)" % (a[2], a[1])
-    if name == "DATEADD":
-        step = "months" if unit in ("MM", "M", "MONTH") else "days"
-        return "datetime(%s,(%s)||' %s')" % (a[2], a[1], step)
+    if name == "DATEADD":  # DATEADD(DAY, n, x)
+        return "datetime(%s,(%s)||' days')" % (a[2], a[1])
     if name == "CONVERT":
         return convert_type(solid(args[0]), a[1], a[2] if len(a) > 2 else None)
     return None
 
 
-REWRITTEN = {"ISNULL", "GETDATE", "YEAR", "MONTH", "DAY", "LEN", "SCOPE_IDENTITY", "DATEDIFF", "DATEADD", "CONVERT"}
+REWRITTEN = {"ISNULL", "GETDATE", "YEAR", "MONTH", "DAY", "DATEDIFF", "DATEADD", "CONVERT"}
 
 
 def translate(tokens):
@@ -261,7 +237,7 @@ def translate_create_table(tokens):
         u = upper(toks[i])
         if u == "IDENTITY":
             end = group_end(toks, i + 1) if i + 1 < len(toks) and toks[i + 1][1] == "(" else i
-            if out and upper(out[-1]) in ("INT", "BIGINT"):
+            if out and upper(out[-1]) == "INT":
                 out[-1] = ("word", "INTEGER")
             out.append(("raw", "PRIMARY KEY AUTOINCREMENT"))
             i = end + 1
@@ -311,10 +287,6 @@ def decrypt_by_passphrase(passphrase, blob):
 
 # ---------------------------------------------------------------- the database engine
 
-class SqlError(Exception):
-    pass
-
-
 class Database:
     def __init__(self, path):
         self.conn = sqlite3.connect(path, check_same_thread=False, isolation_level=None)
@@ -332,10 +304,7 @@ class Database:
     def run(self, sql):
         """Runs a batch; returns a list of (columns, rows) or (None, rowcount)."""
         with self.lock:
-            try:
-                return self._batch(tokenize(sql))
-            except sqlite3.Error as e:
-                raise SqlError(str(e))
+            return self._batch(tokenize(sql))
 
     def _batch(self, tokens):
         toks = solid(tokens)

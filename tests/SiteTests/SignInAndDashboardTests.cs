@@ -20,6 +20,7 @@ public class SignInAndDashboardTests
     public void SignInGoesToTheChooserAndAnAgentToItsApprovals()
     {
         Assert.EndsWith("/ServiceandSales.aspx", Browser.SignIn("admin", "admin@123").Url);
+        Assert.Equal("LOGIN", Db.Scalar("SELECT Action FROM PORTAL_User_Log WHERE User_Id = 1 LIMIT 1"));
         Assert.EndsWith("/Customer%20Reports/AgentApproval.aspx", Browser.SignIn("agent", "agent@123").Url);
     }
 
