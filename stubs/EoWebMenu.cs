@@ -1,7 +1,8 @@
 // Stand-in for the EO.Web menu control (Essential Objects), which no package registry serves.
 // It binds a DataTable whose DataFields columns ("A|B|C") form the menu's levels, maps columns
-// to item properties through DataBindings, and renders the nested menu as plain links.
+// to item properties through DataBindings, keeps its items across postbacks and renders the nested menu as plain links.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
@@ -72,6 +73,34 @@ namespace EO.Web
                     case "IsSeparator": item.IsSeparator = value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase); break;
                 }
             }
+        }
+
+        protected override object SaveViewState()
+        {
+            return new Pair(base.SaveViewState(), Save(Items));
+        }
+
+        protected override void LoadViewState(object state)
+        {
+            Pair pair = (Pair)state;
+            base.LoadViewState(pair.First);
+            Items.AddRange(Load((ArrayList)pair.Second));
+        }
+
+        static ArrayList Save(List<MenuItem> items)
+        {
+            ArrayList list = new ArrayList();
+            foreach (MenuItem item in items)
+                list.Add(new object[] { item.Text, item.NavigateUrl, item.LeftIconUrl, item.IsSeparator, Save(item.SubItems) });
+            return list;
+        }
+
+        static List<MenuItem> Load(ArrayList list)
+        {
+            List<MenuItem> items = new List<MenuItem>();
+            foreach (object[] o in list)
+                items.Add(new MenuItem { Text = (string)o[0], NavigateUrl = (string)o[1], LeftIconUrl = (string)o[2], IsSeparator = (bool)o[3], SubItems = Load((ArrayList)o[4]) });
+            return items;
         }
 
         protected override void RenderContents(HtmlTextWriter writer)

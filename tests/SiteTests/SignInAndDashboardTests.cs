@@ -77,6 +77,7 @@ public class SignInAndDashboardTests
     {
         var admin = Browser.SignIn("admin", "admin@123").Get("/Home.aspx");
         Assert.Equal(new[] { "Sales Dashboard=../Home.aspx", "Dealer Impact Trends=../Report/Trends.aspx", "Customer Reports=../Customer Reports/CustomerReports.aspx" }, MenuLinks(admin));
+        Assert.Equal(3, MenuLinks(admin.Post("btnEast")).Count);
         var dealer = Browser.SignIn("10001", "dealer@123").Get("/ServiceHome.aspx");
         Assert.Equal(new[] { "Service Dashboard=../ServiceHome.aspx", "Zone Wise Trend=../CustomerReportService/ZoneWiseTrend.aspx" }, MenuLinks(dealer));
         Assert.Equal("Zone Wise Trend", dealer.Get("/CustomerReportService/ZoneWiseTrend.aspx").TextOf("lblPageName"));
