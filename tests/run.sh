@@ -3,6 +3,7 @@
 set -uo pipefail
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 dotnet build "$ROOT/build/Site.slnx" -nologo -v q || exit 1
+if curl -s -o /dev/null http://127.0.0.1:8080/; then echo "127.0.0.1:8080 is taken: stop the running site first"; exit 1; fi
 rm -rf "$ROOT/run/test" && mkdir -p "$ROOT/run"
 export SITE_DB="$ROOT/run/test/survey.db"
 SITE_DATA="$ROOT/tests/data/test_data.sql" SITE_RUN="$ROOT/run/test" "$ROOT/start.sh" > "$ROOT/run/test-site.log" 2>&1 &
