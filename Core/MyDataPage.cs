@@ -37,7 +37,7 @@ public class MyDataPage : Page
     protected override NameValueCollection DeterminePostBackMode()
     {
         NameValueCollection data = base.DeterminePostBackMode();
-        if (data != null && data["__PREVIOUSPAGE"] != null && data["__PREVIOUSPAGE"] == Request.Url.AbsolutePath)
+        if (data != null && data["__PREVIOUSPAGE"] == Request.Url.AbsolutePath)
         {
             data = new NameValueCollection(data);
             data["__PREVIOUSPAGE"] = Request.FilePath;
