@@ -298,7 +298,7 @@ class Database:
     def load(self, path, procs_only=False):
         with open(path, encoding="utf-8") as f:
             for batch in re.split(r"(?im)^\s*GO\s*$", f.read()):
-                if batch.strip() and (not procs_only or re.match(r"\s*CREATE\s+PROC", batch, re.I)):
+                if batch.strip() and (not procs_only or re.search(r"^\s*CREATE\s+PROC", batch, re.I | re.M)):
                     self.run(batch)
 
     def run(self, sql):
