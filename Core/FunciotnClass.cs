@@ -11,7 +11,7 @@ using System.Web.UI.WebControls;
 /// </summary>
 public class FunciotnClass
 {
-    static readonly string[] UserDateFormats = { "dd/MM/yyyy", "d/M/yyyy", "dd/MM/yyyy HH:mm", "dd-MM-yyyy" };
+    static readonly string[] UserDateFormats = { "dd/MM/yyyy", "d/M/yyyy" };
 
     string Connection(string conn)
     {
