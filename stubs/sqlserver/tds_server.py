@@ -352,9 +352,10 @@ class Database:
         if first in ("EXEC", "EXECUTE"):
             toks = toks[1:]
             first = upper(toks[0])
-        if first in self.procs or (toks[0][0] == "word" and toks[0][1].strip('"').upper() in self.procs):
+        name = toks[0][1].strip('"').upper() if toks[0][0] == "word" else None
+        if name in self.procs:
             args = [p[0] if len(p) == 1 else ("raw", to_sqlite(p)) for p in split_top(toks[1:], ",") if p]
-            return self._call(toks[0][1].strip('"').upper(), args)
+            return self._call(name, args)
         if first == "CREATE" and upper(toks[1]) == "TABLE":
             self.conn.execute(translate_create_table(toks))
             return []
