@@ -264,7 +264,7 @@ public partial class ServiceHome : MyDataPage
 
         var FRFT_SAMPLE = FunctionClassObj.StringToDecimal(dtTemp.Compute("sum(SAMPLE_DATA)","").ToString());
         string FRFT_S = FRFT_SAMPLE.ToString();
-        var FRFT = FunctionClassObj.StringToDecimal(dtTemp.Compute("SUM(FRFTT)", "").ToString()) * 100 / FunctionClassObj.StringToDecimal(FRFT_S);
+        var FRFT = FRFT_SAMPLE == 0 ? 0 : FunctionClassObj.StringToDecimal(dtTemp.Compute("SUM(FRFTT)", "").ToString()) * 100 / FunctionClassObj.StringToDecimal(FRFT_S);
         var FRFT_temp = FRFT.ToString();
 
         FRFT = Math.Round(FunctionClassObj.StringToDecimal(FRFT_temp), 0);
