@@ -4,7 +4,7 @@
 
 INSERT INTO PORTAL_User_Master (User_Name, User_Pwd, User_Type, User_Zone, Department, Dealer_Name, Mobile_No, Email_Id, Disabled_User) VALUES
 ('admin', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'admin@123'), 'ADMIN', '', 'Sales', 'Administrator', NULL, NULL, 0),
-('10001', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'dealer@123'), 'DEALER', 'East', 'Sales', 'Alpha Motors', NULL, NULL, 0),
+('10001', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'dealer@123'), 'DEALER', 'East', 'Sales', '10001', NULL, NULL, 0),
 ('dom.east', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'dom@123'), 'DOM', 'East', 'Sales', 'East Area Manager', NULL, NULL, 0),
 ('principal', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'principal@123'), 'DEALER PRINCIPAL', 'West', 'Sales', 'Principal Group', NULL, NULL, 0),
 ('agent', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'agent@123'), 'AGENT', '', 'Sales', 'Call Agent', '201', 'LANROMEX_CAMPAIGN', 0)
