@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="uc" TagName="Menu" Src="~/MenuControl/ServiceMenu.ascx" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>Service Dashboard</title></head>
+<head runat="server"><title>Service Dashboard</title><link rel="stylesheet" href="Images/site.css" /></head>
 <body>
 <form id="form1" runat="server">
 <uc:Menu ID="Menu1" runat="server" />
@@ -30,7 +30,16 @@
 <tr><td>Ageing</td><td><asp:Label ID="HAMMTDAGING" runat="server" /></td><td><asp:Label ID="HAMYTDAGING" runat="server" /></td></tr>
 <tr><td>TAT</td><td><asp:Label ID="HAMMTDTAT" runat="server" /></td><td><asp:Label ID="HAMYTDTAT" runat="server" /></td></tr>
 </table>
-<p>Question figures (MTD, YTD): <asp:HiddenField ID="MTD1" runat="server" /><asp:HiddenField ID="YTD1" runat="server" /> <asp:HiddenField ID="MTD2" runat="server" /><asp:HiddenField ID="YTD2" runat="server" /> <asp:HiddenField ID="MTD3" runat="server" /><asp:HiddenField ID="YTD3" runat="server" /> <asp:HiddenField ID="MTD4" runat="server" /><asp:HiddenField ID="YTD4" runat="server" /> <asp:HiddenField ID="MTD5" runat="server" /><asp:HiddenField ID="YTD5" runat="server" /> <asp:HiddenField ID="MTD6" runat="server" /><asp:HiddenField ID="YTD6" runat="server" /> <asp:HiddenField ID="MTD7" runat="server" /><asp:HiddenField ID="YTD7" runat="server" /></p>
+Question figures:
+<table id="QuestionFigures"><tr><th>Question</th><th>MTD</th><th>YTD</th></tr>
+<tr><td>Service experience</td><td><asp:HiddenField ID="MTD1" runat="server" /><%= MTD1.Value %></td><td><asp:HiddenField ID="YTD1" runat="server" /><%= YTD1.Value %></td></tr>
+<tr><td>Experience on booking</td><td><asp:HiddenField ID="MTD2" runat="server" /><%= MTD2.Value %></td><td><asp:HiddenField ID="YTD2" runat="server" /><%= YTD2.Value %></td></tr>
+<tr><td>Vehicle pick-up</td><td><asp:HiddenField ID="MTD3" runat="server" /><%= MTD3.Value %></td><td><asp:HiddenField ID="YTD3" runat="server" /><%= YTD3.Value %></td></tr>
+<tr><td>Dealer facility</td><td><asp:HiddenField ID="MTD4" runat="server" /><%= MTD4.Value %></td><td><asp:HiddenField ID="YTD4" runat="server" /><%= YTD4.Value %></td></tr>
+<tr><td>Service advisor</td><td><asp:HiddenField ID="MTD5" runat="server" /><%= MTD5.Value %></td><td><asp:HiddenField ID="YTD5" runat="server" /><%= YTD5.Value %></td></tr>
+<tr><td>Vehicle collection</td><td><asp:HiddenField ID="MTD6" runat="server" /><%= MTD6.Value %></td><td><asp:HiddenField ID="YTD6" runat="server" /><%= YTD6.Value %></td></tr>
+<tr><td>Cleanliness</td><td><asp:HiddenField ID="MTD7" runat="server" /><%= MTD7.Value %></td><td><asp:HiddenField ID="YTD7" runat="server" /><%= YTD7.Value %></td></tr>
+</table>
 </form>
 </body>
 </html>
