@@ -13,12 +13,12 @@
             <h2><asp:Label ID="LblCompanyName" runat="server" Text="Customer Satisfaction Portal" /></h2>
             <p>User Name<br />
                 <asp:TextBox ID="UserName" runat="server" />
-                <cc1:RequiredFieldValidator ID="RequiredFieldAdminUserName" runat="server" ControlToValidate="UserName" ErrorMessage="Enter the user name" Display="None" />
+                <cc1:RequiredFieldValidator ID="RequiredFieldAdminUserName" runat="server" ControlToValidate="UserName" ErrorMessage="Enter the user name" Display="Dynamic" />
                 <ajaxToolkit:ValidatorCalloutExtender ID="RequiredFieldAdminUserName_ValidatorCalloutExtender" runat="server" TargetControlID="RequiredFieldAdminUserName" />
             </p>
             <p>Password<br />
                 <asp:TextBox ID="Password" runat="server" TextMode="Password" />
-                <cc1:RequiredFieldValidator ID="RequiredFieldAdminPassword" runat="server" ControlToValidate="Password" ErrorMessage="Enter the password" Display="None" />
+                <cc1:RequiredFieldValidator ID="RequiredFieldAdminPassword" runat="server" ControlToValidate="Password" ErrorMessage="Enter the password" Display="Dynamic" />
                 <ajaxToolkit:ValidatorCalloutExtender ID="RequiredFieldAdminPassword_ValidatorCalloutExtender" runat="server" TargetControlID="RequiredFieldAdminPassword" />
             </p>
             <p><asp:CheckBox ID="chkprivacy" runat="server" Text="I have read the Privacy &amp; Disclaimer" /></p>
