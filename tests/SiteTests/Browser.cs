@@ -12,10 +12,12 @@ using Xunit;
 public sealed class Browser
 {
     static readonly string Base = Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080";
-    readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+    readonly CookieContainer cookies = new CookieContainer();
+    readonly HttpClient client;
 
     public Browser()
     {
+        client = new HttpClient(new HttpClientHandler { CookieContainer = cookies });
         client.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36");
     }
     public string Url { get; private set; }
@@ -30,6 +32,14 @@ public sealed class Browser
         return browser.Post("Login", fields);
     }
 
+    /// <summary>Forgets the session cookie but keeps the sign-in, as when the server's session has ended.</summary>
+    public Browser WithoutSession()
+    {
+        foreach (Cookie cookie in cookies.GetCookies(new Uri(Base)))
+            if (cookie.Name == "ASP.NET_SessionId") cookie.Expired = true;
+        return this;
+    }
+
     public Browser Get(string path)
     {
         return Send(new HttpRequestMessage(HttpMethod.Get, Base + path));
@@ -37,7 +47,7 @@ public sealed class Browser
 
     /// <summary>Posts the current form back: its hidden fields, text boxes, selections and checks, changed by the given
     /// fields (short names like "Region" or "GridView1$ctl02$HaRemarks"), as a click on the named button or as an
-    /// event of the named control (__EVENTTARGET) when it is no submit button.</summary>
+    /// event of the named control (__EVENTTARGET) when it is no submit button. A disabled list is not posted.</summary>
     public Browser Post(string trigger, Dictionary<string, string> fields = null, string argument = "")
     {
         var form = new Dictionary<string, string>();
@@ -48,10 +58,11 @@ public sealed class Browser
             if ((type == "checkbox" || type == "radio") && !tag.Contains("checked")) continue;
             form[name] = WebUtility.HtmlDecode(Attr(tag, "value") ?? (type == "checkbox" ? "on" : ""));
         }
-        foreach (Match m in Regex.Matches(Html, "<select name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+        foreach (Match m in Regex.Matches(Html, "<select name=\"([^\"]+)\"([^>]*)>(.*?)</select>", RegexOptions.Singleline))
         {
-            var chosen = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
-            var first = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
+            if (m.Groups[2].Value.Contains("disabled")) continue;
+            var chosen = Regex.Match(m.Groups[3].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+            var first = Regex.Match(m.Groups[3].Value, "<option[^>]*value=\"([^\"]*)\"");
             if (chosen.Success || first.Success) form[m.Groups[1].Value] = WebUtility.HtmlDecode((chosen.Success ? chosen : first).Groups[1].Value);
         }
         foreach (var field in fields ?? new Dictionary<string, string>())

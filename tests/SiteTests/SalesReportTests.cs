@@ -11,7 +11,7 @@ public class SalesReportTests
     static Browser Admin(string path) => Browser.SignIn("admin", "admin@123").Get(path);
     static Dictionary<string, string> Fields(params string[] pairs) =>
         Enumerable.Range(0, pairs.Length / 2).ToDictionary(i => pairs[2 * i], i => pairs[2 * i + 1]);
-    static string MonthValue(string commaList) => commaList.Split(',')[Month - 1];
+    static string MonthValue(Browser page, string series) => page.Rows("Figures").Single(r => r[0] == series)[1].Split(',')[Month - 1];
 
     [Fact]
     public void TrendsRanksDealersByNpsImpactAndDownloadsThemToExcel()
@@ -23,6 +23,10 @@ public class SalesReportTests
         var excel = page.Post("btnExcel");
         Assert.Equal("AdminReport.xls", excel.Response.Content.Headers.ContentDisposition.FileName);
         Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(excel.Html, "<tr").Count);
+        // A dealer's list is locked to its own Panda code, and the browser cannot change it.
+        var dealer = Browser.SignIn("10001", "dealer@123").Get("/Report/Trends.aspx");
+        Assert.Matches("<select name=\"[^\"]*Dealers\" disabled=\"disabled\"", dealer.Html);
+        Assert.Equal(new[] { "10001" }, dealer.Post("btnSearch").Rows("GridView1").Skip(1).Select(r => r[0]));
     }
 
     [Fact]
@@ -30,18 +34,18 @@ public class SalesReportTests
     {
         var page = Admin("/Report/bidataview.aspx");
         // NPS OSS this month: East 50, West 0, North -100; the nation averages the zones' days.
-        Assert.Equal("50", MonthValue(page.ValueOf("EastZone")));
-        Assert.Equal("-16.67", MonthValue(page.ValueOf("NationalScore")));
+        Assert.Equal("50", MonthValue(page, "East"));
+        Assert.Equal("-16.67", MonthValue(page, "National"));
         page.Post("btnSearch", Fields("METRICS_DLL", "HA Percent"));
-        Assert.Equal("25", MonthValue(page.ValueOf("EastZone")));
+        Assert.Equal("25", MonthValue(page, "East"));
     }
 
     [Fact]
     public void BiDataViewDealerComparesADealerWithItsZoneAndTheNation()
     {
         var page = Browser.SignIn("10001", "dealer@123").Get("/Report/bidataviewdealer.aspx");
-        Assert.Equal("50", MonthValue(page.ValueOf("DealerData")));
-        Assert.Equal("-16.67", MonthValue(page.ValueOf("NationalScore")));
+        Assert.Equal("50", MonthValue(page, "Dealer"));
+        Assert.Equal("-16.67", MonthValue(page, "National"));
     }
 
     [Fact]
@@ -84,6 +88,11 @@ public class SalesReportTests
         Assert.Contains("src=\"../images/Score1.png\"", page.Html);
         page.Post("GridView1$ctl02$lnkMasterId");
         Assert.Contains("window.open('UpdateRecord.aspx?MasterId=4'", page.Html);
+        // The dealer's own update of an open alert leaves it in Hot Alerts.
+        var update = Admin("/Customer Reports/UpdateRecord.aspx?MasterId=4").Post("RootCause1", Fields("RootCause1", "Sales Process")).Post("RootCause2", Fields("RootCause2", "Commitment Not Met"));
+        update.Post("btnUpdate", Fields("RootCause3", "Accessories Missing", "ClosureDocument", "Invoice", "txtDesc", "called", "txtDealerRemarks", "working on it", "ddlDisposition", "Work in Progress"));
+        Assert.Equal("Record updated Sucessfully !", update.TextOf("lblMsg"));
+        Assert.Equal(new[] { "4", "7" }, page.Post("btnSearch").Rows("GridView1").Skip(1).Select(r => r[3]));
     }
 
     [Fact]

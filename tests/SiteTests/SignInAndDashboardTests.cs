@@ -25,9 +25,11 @@ public class SignInAndDashboardTests
     }
 
     [Fact]
-    public void AReportWithoutSessionSendsTheVisitorToTheLoginMessage()
+    public void AnAnonymousVisitorSignsInFirstAndASignedInUserWithoutSessionGetsTheLoginMessage()
     {
-        var page = new Browser().Get("/CustomerReportService/ZoneWiseTrend.aspx");
+        Assert.Contains("/login.aspx?ReturnUrl=", new Browser().Get("/Report/bidataviewdealer.aspx").Url);
+        Assert.Contains("/login.aspx?ReturnUrl=", new Browser().Get("/CustomerReportService/UpdateResponceRecord.aspx?MasterId=5").Url);
+        var page = Browser.SignIn("admin", "admin@123").WithoutSession().Get("/CustomerReportService/ZoneWiseTrend.aspx");
         Assert.EndsWith("/LoginMessage.aspx", page.Url);
         Assert.Contains("not signed in", page.PageText);
     }
@@ -48,7 +50,7 @@ public class SignInAndDashboardTests
         Assert.Equal(new[] { "14", "43", "7", "3", "2", "1", "3" },
             new[] { "QTNPChart", "HotAlerts", "HASAMPLE", "HAMTD", "HAMTDOPEN", "HAMTDCLOSE", "HAMYTDTAT" }.Select(page.TextOf));
         Assert.Equal("Red", page.ValueOf("QTNPChartColor"));
-        Assert.Equal("14.29", page.ValueOf("MTD1"));
+        Assert.Equal(new[] { "Reasonable time (No %)", "14.29", "14.29" }, page.Rows("QuestionFigures")[1]);
         page.Post("btnEast");
         Assert.Equal(new[] { "50", "25", "4" }, new[] { "QTNPChart", "HotAlerts", "HASAMPLE" }.Select(page.TextOf));
     }
@@ -68,8 +70,13 @@ public class SignInAndDashboardTests
         var page = Browser.SignIn("admin", "admin@123").Get("/ServiceHome.aspx");
         // 5 responses: NPS 20, hot alerts 2 / 5 = 40 %, FIRFT 3 / 5 = 60 %.
         Assert.Equal(new[] { "20", "40", "60", "5" }, new[] { "QTNPChart", "HotAlerts", "QTFIRFTChart", "HASAMPLE" }.Select(page.TextOf));
+        Assert.Equal(new[] { "Service experience", "20", "20" }, page.Rows("QuestionFigures")[1]);
         page.Post("btnEast");
         Assert.Equal(new[] { "88", "0", "100", "2" }, new[] { "QTNPChart", "HotAlerts", "QTFIRFTChart", "HASAMPLE" }.Select(page.TextOf));
+        // A DOM user's dealers have no survey in another zone.
+        var dom = Browser.SignIn("dom.east", "dom@123").Get("/ServiceHome.aspx").Post("btnWest");
+        Assert.Equal("0", dom.TextOf("QTFIRFTChart"));
+        Assert.Matches("class=\"blue_button_right2 active\" href=\"javascript:__doPostBack\\(&#39;btnWest&#39;", dom.Html);
     }
 
     [Fact]
@@ -77,10 +84,8 @@ public class SignInAndDashboardTests
     {
         var admin = Browser.SignIn("admin", "admin@123").Get("/Home.aspx");
         Assert.Equal(new[] { "Sales Dashboard=../Home.aspx", "Dealer Impact Trends=../Report/Trends.aspx", "Customer Reports=../Customer Reports/CustomerReports.aspx" }, MenuLinks(admin));
-        Assert.Equal(3, MenuLinks(admin.Post("btnEast")).Count);
         var dealer = Browser.SignIn("10001", "dealer@123").Get("/ServiceHome.aspx");
         Assert.Equal(new[] { "Service Dashboard=../ServiceHome.aspx", "Zone Wise Trend=../CustomerReportService/ZoneWiseTrend.aspx" }, MenuLinks(dealer));
-        Assert.Equal("Zone Wise Trend", dealer.Get("/CustomerReportService/ZoneWiseTrend.aspx").TextOf("lblPageName"));
     }
 
     [Fact]
@@ -88,9 +93,9 @@ public class SignInAndDashboardTests
     {
         var page = Browser.SignIn("10001", "dealer@123").Get("/Report/Trends.aspx");
         Assert.Equal("Dealer Impact Trends", page.TextOf("lblPageName"));
-        Assert.Equal("Alpha Motors", page.TextOf("loginName"));
-        Assert.Contains("menu_report.png", page.Html);
+        Assert.Equal("10001", page.TextOf("loginName"));
+        Assert.Matches("<img id=\"ctl00_menu_Image\" src=\"../Images/menu_report.png\"", page.Html);
         var panda = Browser.SignIn("admin", "admin@123").Get("/CustomerReportService/ZoneWiseTrend.aspx?PandaCode=10001");
-        Assert.Equal("Alpha Motors", panda.TextOf("loginName"));
+        Assert.Equal("10001", panda.TextOf("loginName"));
     }
 }

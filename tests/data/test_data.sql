@@ -3,8 +3,9 @@
 -- M7 score 1 (North, open; the update pop-up's record). NPS = (3 - 1 + 0.75 - 0.75 - 1) * 100 / 7 = 14.
 INSERT INTO PORTAL_User_Master (User_Name, User_Pwd, User_Type, User_Zone, Department, Dealer_Name, Mobile_No, Email_Id, Disabled_User) VALUES
 ('admin', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'admin@123'), 'ADMIN', '', 'Sales', 'Administrator', NULL, NULL, 0),
-('10001', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'dealer@123'), 'DEALER', 'East', 'Sales', 'Alpha Motors', NULL, NULL, 0),
-('agent', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'agent@123'), 'AGENT', '', 'Sales', 'Call Agent', '201', 'CAMP', 0)
+('10001', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'dealer@123'), 'DEALER', 'East', 'Sales', '10001', NULL, NULL, 0),
+('agent', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'agent@123'), 'AGENT', '', 'Sales', 'Call Agent', '201', 'CAMP', 0),
+('dom.east', ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER', 'dom@123'), 'DOM', 'East', 'Sales', 'East Area Manager', NULL, NULL, 0)
 GO
 INSERT INTO PORTAL_Menu_Master (Type, Menu_Type, Sub_Menu_Type, Sub_Menu_Name, Menu_Name, Form_Url, Left_Icon_Path, ISeperator, Show_In_Menu, Order_No) VALUES
 ('Sales', 'Home', 'Home', NULL, 'Sales Dashboard', 'Home.aspx', '~/Images/menu_home.png', 0, 1, 1),
@@ -17,7 +18,7 @@ GO
 INSERT INTO PORTAL_Rights_Master (User_Id, Form_Id, Form_Open) VALUES (2, 1, 1), (2, 2, 1), (2, 4, 1), (2, 5, 1), (2, 6, 0)
 GO
 INSERT INTO Ford_Dealer_Master (Dealer_Code_Bill_To, Dealer_Code_Ship_To, Panda_Code_Sales, Dealer_Name, Full_Dealer_Name, Region, RSM_Name, LMC_Contact_Name, Dealer_Principal) VALUES
-('B10001', 'S10001', '10001', 'Alpha Motors', 'Alpha Motors Pvt Ltd', 'East', 'Ravi Sen', NULL, NULL),
+('B10001', 'S10001', '10001', 'Alpha Motors', 'Alpha Motors Pvt Ltd', 'East', 'Ravi Sen', 'dom.east', NULL),
 ('B10002', 'S10002', '10002', 'Beta Cars', 'Beta Cars Pvt Ltd', 'West', 'Meera Shah', NULL, NULL),
 ('B10003', 'S10003', '10003', 'Gamma Ford', 'Gamma Ford Pvt Ltd', 'North', 'Arjun Kapoor', NULL, NULL)
 GO
