@@ -5,10 +5,7 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Web.UI.WebControls;
 
-/// <summary>
-/// Data access and conversion helpers shared by the pages, the menus and the master page.
-/// A connection string of "" means the site's own connection ("ConnectionString" in Web.config).
-/// </summary>
+// A connection string of "" means the site's own ("ConnectionString" in Web.config).
 public class FunciotnClass
 {
     static readonly string[] UserDateFormats = { "dd/MM/yyyy", "d/M/yyyy" };
@@ -59,7 +56,6 @@ public class FunciotnClass
         }
     }
 
-    /// <summary>Fills the list from the query's first column (value) and second (text), after a first "select" item.</summary>
     public void BindDropDown(ref DropDownList ddl, string conn, string sql)
     {
         ddl.Items.Clear();
@@ -85,7 +81,7 @@ public class FunciotnClass
         SelectValue(ref ddl, value);
     }
 
-    /// <summary>The survey years, 2015 to this year, as the pages' own BindYear methods list them.</summary>
+    // From 2015, as the pages' own BindYear methods list the years.
     public void BindYear(ref DropDownList ddl)
     {
         for (int year = 2015; year <= DateTime.Now.Year; year++)
@@ -116,7 +112,7 @@ public class FunciotnClass
         return decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out result) ? result : 0;
     }
 
-    /// <summary>A date typed as dd/MM/yyyy (or read back from the database) as MM/dd/yyyy for SQL; "" when it is no date.</summary>
+    // A date typed as dd/MM/yyyy (or read back from the database) as MM/dd/yyyy for SQL; "" when it is no date.
     public string DateToMDY(string value)
     {
         DateTime date;
@@ -133,7 +129,7 @@ public class FunciotnClass
         return DateToMDY(value);
     }
 
-    /// <summary>A ready SQL value: the quoted MM/dd/yyyy date, or NULL for empty text.</summary>
+    // A ready SQL value: the quoted date, or NULL for empty text.
     public string ConvertMdyWithNull(string value)
     {
         string date = DateToMDY(value);

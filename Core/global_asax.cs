@@ -1,9 +1,7 @@
 namespace ASP
 {
-    /// <summary>
-    /// The application class that ASP.NET generates from Global.asax; 024 and 025 name it.
-    /// The site has no Global.asax of its own, so the class is compiled here and named in Web.config.
-    /// </summary>
+    // The application class that ASP.NET generates from Global.asax; 024 and 025 name it. The site has no
+    // Global.asax of its own (ASP.NET would generate a second class of this name), so the class is compiled here.
     public class global_asax : System.Web.HttpApplication
     {
     }

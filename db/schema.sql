@@ -1,5 +1,5 @@
--- The survey portal's database (SQL Server): tables as the site's queries use them, then the stored
--- procedures that its pages EXEC. Batches are separated by GO.
+-- The survey portal's database (SQL Server): its tables as the site's queries use them. The stored
+-- procedures that its pages EXEC are in procedures.sql. Batches are separated by GO.
 
 -- Portal users, menus and rights
 CREATE TABLE PORTAL_User_Master (
