@@ -9,7 +9,6 @@ namespace AjaxControlToolkit
     public class ExtenderStandIn : Control
     {
         public string TargetControlID { get; set; }
-        public bool Enabled { get; set; } = true;
     }
 
     public class ValidatorCalloutExtender : ExtenderStandIn { }
