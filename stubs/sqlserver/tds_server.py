@@ -24,7 +24,7 @@ import threading
 
 # ---------------------------------------------------------------- T-SQL to SQLite
 
-TOKEN = re.compile(r"""(?P<ws>\s+)|(?P<comment>--[^\n]*|/\*.*?\*/)|(?P<str>[Nn]?'(?:[^']|'')*')
+TOKEN = re.compile(r"""(?P<ws>\s+)|(?P<comment>--[^\n]*|/\*.*?\*/)|(?P<str>'(?:[^']|'')*')
     |(?P<br>\[[^\]]*\])|(?P<num>\d+\.\d*|\.\d+|\d+)|(?P<var>@@?\w+)|(?P<word>[A-Za-z_#][\w#$]*)
     |(?P<op><=|>=|<>|!=|\|\||.)""", re.S | re.X)
 US_DATE = re.compile(r"^(\d{1,2})/(\d{1,2})/(\d{4})(?:\s+(\d{1,2}):(\d{2})(?::(\d{2}))?)?$")
@@ -40,8 +40,6 @@ def tokenize(sql):
             continue
         text = m.group()
         if kind == "str":
-            if text[0] in "Nn":
-                text = text[1:]
             d = US_DATE.match(text[1:-1].strip())
             if d:
                 mo, dd, yy, hh, mi, ss = d.groups()
@@ -390,7 +388,7 @@ def column_kind(values):
         if v is None:
             continue
         if isinstance(v, int):
-            kinds.add("int" if -2 ** 31 <= v < 2 ** 31 else "bigint")
+            kinds.add("int")
         elif isinstance(v, float):
             kinds.add("float")
         elif isinstance(v, str) and DATETIME_TEXT.match(v):
@@ -403,12 +401,10 @@ def column_kind(values):
         return "date"
     if "float" in kinds:
         return "float"
-    return "bigint" if "bigint" in kinds else "int"
+    return "int"
 
 
 def to_text(v):
-    if isinstance(v, bytes):
-        return v.decode("utf-8", "replace")
     if isinstance(v, float) and v.is_integer():
         return str(int(v))
     return str(v)
@@ -419,7 +415,7 @@ def encode_result(columns, rows):
     out = bytearray(b"\x81" + struct.pack("<H", len(columns)))
     for name, kind in zip(columns, kinds):
         out += struct.pack("<IH", 0, 0x0001)
-        out += {"int": b"\x26\x04", "bigint": b"\x26\x08", "float": b"\x6d\x08", "date": b"\x6f\x08"}.get(
+        out += {"int": b"\x26\x04", "float": b"\x6d\x08", "date": b"\x6f\x08"}.get(
             kind, b"\xe7" + struct.pack("<H", 8000) + COLLATION)
         out += b_varchar(name[:128])
     for row in rows:
@@ -435,8 +431,6 @@ def encode_result(columns, rows):
                 out += b"\x00"
             elif kind == "int":
                 out += b"\x04" + struct.pack("<i", v)
-            elif kind == "bigint":
-                out += b"\x08" + struct.pack("<q", v)
             elif kind == "float":
                 out += b"\x08" + struct.pack("<d", float(v))
             else:
@@ -517,10 +511,6 @@ class TdsHandler(socketserver.BaseRequestHandler):
                     self.send(out or done())
                 except Exception as e:  # every failure goes back to the client as an ERROR token
                     self.send(error_token(str(e)) + done(0x02))
-            elif kind == 0x06:  # attention
-                self.send(done(0x20))
-            else:
-                self.send(error_token("request type %d is not supported" % kind) + done(0x02))
 
 
 class Server(socketserver.ThreadingTCPServer):
