@@ -39,7 +39,10 @@ namespace EO.Web
         public override void DataBind()
         {
             DataTable table = DataSource as DataTable;
-            if (table == null) return;
+            if (table == null)
+            {
+                return;
+            }
             string[] levels = (DataFields ?? "").Split('|');
             foreach (DataRow row in table.Rows)
             {
@@ -48,7 +51,10 @@ namespace EO.Web
                 foreach (string level in levels)
                 {
                     string text = Convert.ToString(row[level]);
-                    if (text == "") break;
+                    if (text == "")
+                    {
+                        break;
+                    }
                     item = siblings.Find(i => i.Text == text);
                     if (item == null)
                     {
@@ -57,7 +63,10 @@ namespace EO.Web
                     }
                     siblings = item.SubItems;
                 }
-                if (item != null) Bind(item, row);
+                if (item != null)
+                {
+                    Bind(item, row);
+                }
             }
         }
 
@@ -91,7 +100,9 @@ namespace EO.Web
         {
             ArrayList list = new ArrayList();
             foreach (MenuItem item in items)
+            {
                 list.Add(new object[] { item.Text, item.NavigateUrl, item.LeftIconUrl, item.IsSeparator, Save(item.SubItems) });
+            }
             return list;
         }
 
@@ -99,7 +110,9 @@ namespace EO.Web
         {
             List<MenuItem> items = new List<MenuItem>();
             foreach (object[] o in list)
+            {
                 items.Add(new MenuItem { Text = (string)o[0], NavigateUrl = (string)o[1], LeftIconUrl = (string)o[2], IsSeparator = (bool)o[3], SubItems = Load((ArrayList)o[4]) });
+            }
             return items;
         }
 
@@ -121,10 +134,17 @@ namespace EO.Web
                 writer.Write("<li>");
                 string icon = item.LeftIconUrl == "" ? "" : "<img src=\"" + HttpUtility.HtmlAttributeEncode(ResolveUrl(item.LeftIconUrl)) + "\" alt=\"\" />";
                 if (item.NavigateUrl != "")
+                {
                     writer.Write("<a href=\"" + HttpUtility.HtmlAttributeEncode(item.NavigateUrl) + "\">" + icon + HttpUtility.HtmlEncode(item.Text) + "</a>");
+                }
                 else
+                {
                     writer.Write("<span>" + icon + HttpUtility.HtmlEncode(item.Text) + "</span>");
-                if (item.SubItems.Count > 0) RenderItems(writer, item.SubItems);
+                }
+                if (item.SubItems.Count > 0)
+                {
+                    RenderItems(writer, item.SubItems);
+                }
                 writer.Write("</li>");
             }
             writer.Write("</ul>");
