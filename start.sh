@@ -15,6 +15,6 @@ trap 'exit 0' INT TERM
 python3 "$ROOT/stubs/sqlserver/tds_server.py" 14330 "$RUN/survey.db" "$ROOT/db/schema.sql" "$ROOT/db/procedures.sql" "$DATA" > "$RUN/sql.log" 2>&1 &
 fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:9000 > "$RUN/mono.log" 2>&1 &
 sed -e "s#@ROOT@#$ROOT#g" -e "s#@RUN@#$RUN#g" "$ROOT/deploy/nginx.conf" > "$RUN/nginx.conf"
-nginx -c "$RUN/nginx.conf" -g 'daemon off;' &
+/usr/sbin/nginx -e "$RUN/nginx-error.log" -c "$RUN/nginx.conf" -g 'daemon off;' &
 echo "Serving http://127.0.0.1:8080/login.aspx (Ctrl-C stops)"
 wait
