@@ -92,7 +92,9 @@ public class ServiceReportTests
     [Fact]
     public void ServiceSummaryReportShowsItsFiltersGroupsAndPages()
     {
-        var page = Admin("/ServiceSummaryReport/ServiceSummaryReport.aspx").Post("btnsearch");
+        var page = Admin("/ServiceSummaryReport/ServiceSummaryReport.aspx").Post("btnsearch", Fields("ddlzone", "West"));
+        Assert.Equal(new[] { "Priya 2 12.5 1" }, page.Rows("GridView1").Skip(1).Select(r => string.Join(" ", r)));
+        page.Post("btnsearch", Fields("ddlzone", ""));
         Assert.Equal(new[] { "Manoj 1 -100 1", "Priya 2 12.5 1" }, page.Rows("GridView1").Skip(1).Take(2).Select(r => string.Join(" ", r)));
         page.Post("GridView1", argument: "Page$2");
         Assert.Equal("Suresh 2 87.5 0", string.Join(" ", page.Rows("GridView1")[1]));
