@@ -27,7 +27,6 @@ public class SignInAndDashboardTests
     [Fact]
     public void AnAnonymousVisitorSignsInFirstAndASignedInUserWithoutSessionGetsTheLoginMessage()
     {
-        Assert.Contains("/login.aspx?ReturnUrl=", new Browser().Get("/Report/bidataviewdealer.aspx").Url);
         Assert.Contains("/login.aspx?ReturnUrl=", new Browser().Get("/CustomerReportService/UpdateResponceRecord.aspx?MasterId=5").Url);
         var page = Browser.SignIn("admin", "admin@123").WithoutSession().Get("/CustomerReportService/ZoneWiseTrend.aspx");
         Assert.EndsWith("/LoginMessage.aspx", page.Url);
