@@ -1,6 +1,6 @@
 -- Stored procedures that the pages EXEC (T-SQL). Each returns the shape its page reads.
 
--- 006 Customer Reports: survey records with their latest call, filtered by the page's WHERE fragment.
+-- 006 Customer Reports: survey records with their latest call-centre call (not the dealer's own update), filtered by the page's WHERE fragment.
 CREATE PROCEDURE GetDataFromFordSalesMaster @ReportType NVARCHAR(50), @Where NVARCHAR(MAX), @DateWhere NVARCHAR(MAX) = ''
 AS
 EXEC('SELECT Ford_Sales_Master.Master_Id, Panda_Code_Sales [Dealer Code], Ford_Dealer_Master.Dealer_Name [Dealer Name], Region, M_Fname + '' '' + M_Lname [Customer Name], Phone_No [Phone No], Full_VIN [VIN], Model, CONVERT(VARCHAR, Start_Time, 103) [Survey Date], CallStatus [Call Status], Sales_Experience, FinalHAStatus [HA Status], CONVERT(VARCHAR, HAOpenDate, 103) [HA Open Date], CONVERT(VARCHAR, ClosingDate, 103) [Closing Date] FROM Ford_Sales_Master JOIN (SELECT Master_Id, MAX(Log_Id) MaxLogId FROM Ford_Sales_Log WHERE ISNULL(CallType, '''') <> ''DEALER'' GROUP BY Master_Id) Ford_Sales_Log1 ON Ford_Sales_Log1.Master_Id = Ford_Sales_Master.Master_Id JOIN Ford_Sales_Log ON Ford_Sales_Log.Log_Id = Ford_Sales_Log1.MaxLogId JOIN Ford_Dealer_Master ON Ford_Dealer_Master.Dealer_Code_Bill_To = Ford_Sales_Master.Dlr_Code WHERE 1=1 ' + @Where + ' ORDER BY Start_Time DESC')
