@@ -26,7 +26,9 @@ public class MyDataPage : Page
             Response.Write(sw.ToString());
         }
         Response.Flush();
-        Response.End();
+        // Response.End's abort can be caught by the page and rendering go on; nothing it renders reaches the download.
+        Response.SuppressContent = true;
+        Context.ApplicationInstance.CompleteRequest();
     }
 
     // Mono writes __PREVIOUSPAGE URL-encoded but compares it with the decoded path, so a postback from a

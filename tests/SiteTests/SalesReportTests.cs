@@ -93,6 +93,7 @@ public class SalesReportTests
         update.Post("btnUpdate", Fields("RootCause3", "Accessories Missing", "ClosureDocument", "Invoice", "txtDesc", "called", "txtDealerRemarks", "working on it", "ddlDisposition", "Work in Progress"));
         Assert.Equal("Record updated Sucessfully !", update.TextOf("lblMsg"));
         Assert.Equal(new[] { "4", "7" }, page.Post("btnSearch").Rows("GridView1").Skip(1).Select(r => r[3]));
+        Assert.DoesNotContain("<form", page.Post("btnExcel").Html);
     }
 
     [Fact]

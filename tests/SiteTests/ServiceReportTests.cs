@@ -32,6 +32,7 @@ public class ServiceReportTests
         var excel = page.Post("btnExcel");
         Assert.Equal("FilterCaseData.xls", excel.Response.Content.Headers.ContentDisposition.FileName);
         Assert.Contains("SVIN5", excel.Html);
+        Assert.DoesNotContain("<form", excel.Html);
     }
 
     [Fact]
