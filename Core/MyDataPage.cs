@@ -26,7 +26,7 @@ public class MyDataPage : Page
             Response.Write(sw.ToString());
         }
         Response.Flush();
-        // Response.End's abort can be caught by the page and rendering go on; nothing it renders reaches the download.
+        // Not Response.End: a page that catches its abort renders on, so what the page renders afterwards is dropped instead.
         Response.SuppressContent = true;
         Context.ApplicationInstance.CompleteRequest();
     }
