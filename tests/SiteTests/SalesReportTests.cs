@@ -93,7 +93,11 @@ public class SalesReportTests
         update.Post("btnUpdate", Fields("RootCause3", "Accessories Missing", "ClosureDocument", "Invoice", "txtDesc", "called", "txtDealerRemarks", "working on it", "ddlDisposition", "Work in Progress"));
         Assert.Equal("Record updated Sucessfully !", update.TextOf("lblMsg"));
         Assert.Equal(new[] { "4", "7" }, page.Post("btnSearch").Rows("GridView1").Skip(1).Select(r => r[3]));
-        Assert.DoesNotContain("<form", page.Post("btnExcel").Html);
+        var excel = page.Post("btnExcel");
+        Assert.Equal("Data.xls", excel.Response.Content.Headers.ContentDisposition.FileName);
+        Assert.Contains("VIN004", excel.Html);
+        Assert.Contains("VIN007", excel.Html);
+        Assert.DoesNotContain("<form", excel.Html);
     }
 
     [Fact]
