@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -10,6 +11,19 @@ public class MyDataPage : Page
     protected FunciotnClass FunctionClassObj = new FunciotnClass();
     protected DataTable dtTemp = new DataTable();
     protected DataTable dtMain = new DataTable();
+
+    // A PandaCode shows a dealer's data: only to a user whose AreaDealers hold it, or who has none and sees every dealer.
+    protected override void OnPreInit(EventArgs e)
+    {
+        string areaDealers = Convert.ToString(Session["AreaDealers"]);
+        if (Request.QueryString["PandaCode"] != null && areaDealers != "" && Request.QueryString["PandaCode"].Split(',').Any(code => !areaDealers.Contains("'" + code.Trim().Trim('\'') + "'")))
+        {
+            Response.StatusCode = 403;
+            Response.Write("This dealer is not yours to view.");
+            Response.End();
+        }
+        base.OnPreInit(e);
+    }
 
     // The grid as an HTML table, which Excel opens as .xls.
     public void ExportData(GridView grid, string fileName, string type)

@@ -81,7 +81,7 @@ public partial class Customer_Reports_CustomerReports : MyDataPage
             }
             else if (To_Date.Text != "")
             {
-                strFilter += " AND Start_Time>=''" + FunctionClassObj.DateToMDY(To_Date.Text.Trim().Replace("'", "''''")) + " 23:59''";
+                strFilter += " AND Start_Time<=''" + FunctionClassObj.DateToMDY(To_Date.Text.Trim().Replace("'", "''''")) + " 23:59''";
                 strFilter1 += strFilter;
             }
 
@@ -102,6 +102,10 @@ public partial class Customer_Reports_CustomerReports : MyDataPage
             if (Dealers.SelectedIndex > 0)
             {
                 strFilter += " AND Panda_Code_Sales=''" + Dealers.SelectedValue.Replace("'", "''''") + "''";
+            }
+            else if (Convert.ToString(Session["AreaDealers"]) != "")
+            {
+                strFilter += " AND Panda_Code_Sales IN(" + Session["AreaDealers"].ToString().Replace("'", "''") + ")";
             }
             if (Dealer_Name.SelectedIndex > 0)
             {

@@ -93,7 +93,7 @@ public partial class Trends : MyDataPage, System.Web.SessionState.IRequiresSessi
                     (ddlChartType.SelectedIndex > 0 ? " AND MONTH(START_TIME)=" + FunctionClassObj.StringToInt(ddlChartType.SelectedValue) : "") +
                     " GROUP BY Panda_Code_Sales ,Sales_Experience,Dealer_Name ) AS Bottomdlr " +
                     " GROUP BY Panda_Code_Sales, Dealer_Name order by " +
-                    "  CONVERT(DECIMAL(6,2),(77-(SUM(Product)*100)/NULLIF(SUM(SAMPLE_DATA),0))*SUM(sample_data),2) " + (ReportType.SelectedIndex == 1 ? " DESC" : "ASC") + " ";
+                    "  CONVERT(DECIMAL(6,2),(" + FunctionClassObj.StringToInt(NPS) + "-(SUM(Product)*100)/NULLIF(SUM(SAMPLE_DATA),0))*SUM(sample_data),2) " + (ReportType.SelectedIndex == 1 ? " DESC" : "ASC") + " ";
         }
         else
         {
@@ -110,7 +110,7 @@ public partial class Trends : MyDataPage, System.Web.SessionState.IRequiresSessi
                  " Ford_Sales_Log ON Ford_Sales_Log.Log_Id=Ford_Sales_Log1.MaxLOGID JOIN (select distinct Dealer_Code_Bill_to,Dealer_Code_Ship_to,Panda_Code_Sales,Region,RSM_NAME from Ford_Dealer_Master) " +
                  " AS Ford_Dealer_Master ON Ford_Dealer_Master.Dealer_Code_Bill_to=Ford_Sales_Master.Dlr_code WHERE 1=1"
                    + (ddlRegion.SelectedIndex > 0 ? " AND REGION='" + ddlRegion.SelectedValue.Replace("'", "''") + "'" : "") +
-                   (Dealers.SelectedIndex > 0 ? " AND Panda_Code_Sales='" + Dealers.SelectedValue.Replace("'", "''") + "'" : "") +
+                   (Dealers.SelectedIndex > 0 ? " AND Panda_Code_Sales='" + Dealers.SelectedValue.Replace("'", "''") + "'" : Convert.ToString(Session["AreaDealers"]) != "" ? " AND Panda_Code_Sales IN (" + Session["AreaDealers"].ToString() + ")" : "") +
                    (RsmName.SelectedIndex > 0 ? " AND RSM_NAME='" + RsmName.SelectedValue.Replace("'", "''") + "'" : "") +
                    (FunctionClassObj.StringToInt(ddlChartType.SelectedValue) > 0 ? " AND Month(Start_time)=" + FunctionClassObj.StringToInt(ddlChartType.SelectedValue) : "") +
                   " GROUP BY Panda_Code_Sales,Region,RSM_NAME,Dealer_Name";

@@ -75,6 +75,10 @@ public partial class Customer_Reports_CustomerReports : MyDataPage
         {
             sCondition += " AND Panda_Code_Sales=''" + Dealers.SelectedValue.Replace("'", "''''") + "''";
         }
+        else if (Convert.ToString(Session["AreaDealers"]) != "")
+        {
+            sCondition += " AND Panda_Code_Sales IN(" + Session["AreaDealers"].ToString().Replace("'", "''") + ")";
+        }
         
 
         if (VIN.Text.Trim() != "")

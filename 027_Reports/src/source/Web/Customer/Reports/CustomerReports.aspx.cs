@@ -109,6 +109,10 @@ public partial class Customer_Reports_CustomerReports : MyDataPage, IRequiresSes
         {
             sWhere = sWhere + " AND Panda_Code_Sales=''" + QuoteNested(Dealers.SelectedValue) + "''";
         }
+        else if (Convert.ToString(Session["AreaDealers"]) != "")
+        {
+            sWhere = sWhere + " AND Panda_Code_Sales IN(" + Session["AreaDealers"].ToString().Replace("'", "''") + ")";
+        }
         if (ddlCity.SelectedIndex > 0)
         {
             sWhere = sWhere + " AND M_City=''" + QuoteNested(ddlCity.SelectedValue) + "''";
