@@ -166,7 +166,7 @@ public partial class ServiceHome : MyDataPage
             ////// Overall Avergae Up Down Arrow :
             if (Math.Round(FunctionClassObj.StringToDecimal(HotAlertsSMLY.ToString()), 2) >= Math.Round(FunctionClassObj.StringToDecimal(HotAlertsLMLY.ToString()), 2))
             {
-                if (Math.Round(FunctionClassObj.StringToDecimal(HotAlertsSMLY.ToString()), 2) >= Math.Round(FunctionClassObj.StringToDecimal(HotAlertsLMLY.ToString()), 2) || Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()) + .1M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2))
+                if (Math.Round(FunctionClassObj.StringToDecimal(HotAlertsSMLY.ToString()), 2) == Math.Round(FunctionClassObj.StringToDecimal(HotAlertsLMLY.ToString()), 2) || Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()) + .1M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2))
                 {
                     HAIMG.ImageUrl = "Images/arrow_up_orange.png";        /////Orange////
                 }
@@ -182,7 +182,7 @@ public partial class ServiceHome : MyDataPage
 
             if (Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()), 2) >= Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2))
             {
-                if (Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()), 2) >= Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2) || Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()) + .1M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2))
+                if (Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()), 2) == Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2) || Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreSMLY.ToString()) + .1M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(OverAllScoreLMLY.ToString()), 2))
                 {
                     QTNPIMG.ImageUrl = "Images/arrow_up_orange.png";
                 }

@@ -198,7 +198,7 @@ ON Ford_Sales_Log.Log_Id=Ford_Sales_Log1.MaxLOGID
 JOIN (select distinct Dealer_Code_Bill_to,Dealer_Code_Ship_to,Panda_Code_Sales,Region,RSM_NAME from Ford_Dealer_Master) 
 AS Ford_Dealer_Master
 ON Ford_Dealer_Master.Dealer_Code_Bill_to=Ford_Sales_Master.Dlr_code 
- and YEAR(start_time)=YEAR(GETDATE())
+ and YEAR(start_time)=" + selectedYear + @"
 GROUP BY Region,sales_experience,Panda_code_sales,  Month(start_time),DAY(start_time),
 CASE WHEN FinalHAStatus IN('Open','Reopen') THEN 'OPEN' ELSE 'CLOSE' END)T1 
 GROUP BY Region,Mon,Days,Panda_code_sales ");
@@ -225,7 +225,7 @@ ON Ford_Sales_Log.Log_Id=Ford_Sales_Log1.MaxLOGID
 JOIN (select distinct Dealer_Code_Bill_to,Dealer_Code_Ship_to,Panda_Code_Sales,Region,RSM_NAME from Ford_Dealer_Master) 
 AS Ford_Dealer_Master
 ON Ford_Dealer_Master.Dealer_Code_Bill_to=Ford_Sales_Master.Dlr_code 
- and YEAR(start_time)=YEAR(GETDATE())
+ and YEAR(start_time)=" + selectedYear + @"
 GROUP BY Region,sales_experience,Panda_code_sales,  Month(start_time),DAY(start_time),
 CASE WHEN FinalHAStatus IN('Open','Reopen') THEN 'OPEN' ELSE 'CLOSE' END)T1 
 GROUP BY Region,Mon,Days,Panda_code_sales ");
@@ -294,7 +294,7 @@ GROUP BY Region,Mon,Days,Panda_code_sales ");
                 {
 
                     MonDayScore.Value += Math.Round(FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(AllScore)", "").ToString()), 2).ToString() + ",";
-                    MonSampleData.Value += Math.Round(FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(AllScore)", "").ToString()), 2).ToString() + ",";
+                    MonSampleData.Value += Math.Round(FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(SAMPLE_DATA)", "").ToString()), 2).ToString() + ",";
                 }
                 else
                 {

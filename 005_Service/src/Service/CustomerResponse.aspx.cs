@@ -52,7 +52,7 @@ public partial class Service_CustomerResponse  : MyDataPage
 
             if (txtvin.Text.Trim() != "") { filter = filter + " AND Full_VIN='" + txtvin.Text.Trim().Replace("'", "''") + "'"; }
 
-            if (txtRegistartion.Text != "") { filter = filter + filter; }
+            if (txtRegistartion.Text != "") { filter = filter + " AND VehRegNumber='" + txtRegistartion.Text.Trim().Replace("'", "''") + "'"; }
 
             if (txtphonenumber.Text != "") { filter = filter + " And Phone_No='" + txtphonenumber.Text.Trim().Replace("'", "''") + "'"; }
 

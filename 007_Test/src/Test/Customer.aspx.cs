@@ -62,7 +62,7 @@ public partial class Service_CustomerResponse : MyDataPage
 
             if (txtRegistartion.Text != "")
             {
-                strWhere += strWhere;
+                strWhere += " AND VehRegNumber=''" + txtRegistartion.Text.Trim().Replace("'", "''''") + "''";
             }
             if (txtphonenumber.Text != "")
             {

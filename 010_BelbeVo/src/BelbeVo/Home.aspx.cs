@@ -95,7 +95,7 @@ public partial class Home : MyDataPage
             var CurPorcentageRatioLater = ratioLater.ToString();
             if (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageRatio), 2) >= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageRatioLater), 2))
             {
-                if (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageRatio), 2) >= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageRatioLater), 2) || (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct) + 0.1000000000M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2)))
+                if (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageRatio), 2) == Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageRatioLater), 2) || (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct) + 0.1000000000M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2)))
                 {
                     HAIMG.ImageUrl = "Images/arrow_up_orange.png";
                 }
@@ -110,7 +110,7 @@ public partial class Home : MyDataPage
             }
             if (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct), 2) >= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2))
             {
-                if (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct), 2) >= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2) || (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct) + 0.1000000000M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2)))
+                if (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct), 2) == Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2) || (Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProduct) + 0.1000000000M, 2) <= Math.Round(FunctionClassObj.StringToDecimal(CurPorcentageMonthProductLater), 2)))
                 {
                     QTNPIMG.ImageUrl = "Images/arrow_up_orange.png";
                 }

@@ -100,11 +100,11 @@ public partial class Trends : MyDataPage
                                                      "JOIN Ford_Sales_Log " +
                                                      "ON Ford_Sales_Log.Log_Id=Ford_Sales_Log1.MaxLOGID " +
                                                      "JOIN (select distinct Dealer_Code_Bill_to,Dealer_Code_Ship_to,Panda_Code_Sales,Region from Ford_Dealer_Master) AS Ford_Dealer_Master ON Ford_Dealer_Master.Dealer_Code_Bill_to=Ford_Sales_Master.Dlr_code " +
-                                                     "WHERE 1=1 AND Root_Cause1 IS NOT NULL  " +
+                                                     "WHERE 1=1 AND Root_Cause2 IS NOT NULL  " +
                                                      "AND Year(Start_Time)=" + FunctionClassObj.StringToInt(ddlYear.SelectedValue) + (FunctionClassObj.StringToInt(ddlChartType.SelectedValue) > 0 ? " AND MONTH(Start_Time)=" + FunctionClassObj.StringToInt(ddlChartType.SelectedValue) : "") +
                                                      (Region.SelectedIndex > 0 ? " AND Region='" + Region.SelectedValue.Replace("'", "''") + "'" : "") +
                                                      " GROUP BY Root_Cause2) AS T1 " +
-                                                     "RIGHT JOIN (SELECT DISTINCT Root_Cause2 FROM Ford_Root_Cause_Master )Ford_Root_Cause_Master ON T1.Root_Cause=Ford_Root_Cause_Master.Root_Cause2 ";            
+                                                     "RIGHT JOIN (SELECT DISTINCT Root_Cause2 FROM Ford_Root_Cause_Master WHERE Root_Cause1='" + RootCause2.SelectedValue.Replace("'", "''") + "')Ford_Root_Cause_Master ON T1.Root_Cause=Ford_Root_Cause_Master.Root_Cause2 ";            
 
         }
       

@@ -72,15 +72,11 @@ public partial class CustomerReportService_UpdateResponceRecord : MyDataPage
                     // date validation
                     if (ClosureDate.Text != "")
                     {
-                        if (Convert.ToDateTime(FunctionClassObj.DateToMDYDate(ClosureDate.Text)) < DateTime.Now.AddDays(-1))
+                        if (Convert.ToDateTime(FunctionClassObj.DateToMDYDate(ClosureDate.Text)) < DateTime.Now.AddDays(-1) || Convert.ToDateTime(FunctionClassObj.DateToMDYDate(ClosureDate.Text)) > DateTime.Now.AddDays(1))
                         {
-                            if (Convert.ToDateTime(FunctionClassObj.DateToMDYDate(ClosureDate.Text)) > DateTime.Now.AddDays(1))
-                            {
-                                lblMsg.Text = "date can't be less than one day!";
-                                ClosureDate.Focus();
-                                return;
-                            }
-
+                            lblMsg.Text = "date can't be less than one day!";
+                            ClosureDate.Focus();
+                            return;
                         }
                     }
                     // date validation end

@@ -46,6 +46,7 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
 
     protected void ddlregion_SelectedIndexChanged(object sender, EventArgs e)
     {
+        visible();
         if (ddlregion.Text == "Dealer Summary")
         {
             employeetype.Visible = false;
@@ -112,27 +113,31 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
 
         Sqlstr = "";
         TrendName.Text = ddlregion.Text;
-        condition = condition + " and year(start_time)=" + ddlYear.Text.ToString();
+        condition = condition + " and year(start_time)=" + FunctionClassObj.StringToInt(ddlYear.Text);
         if (ddlrsm.SelectedIndex > 0)
         {
-            condition = condition + " and RSM_NAME='" + ddlrsm.SelectedValue.ToString() + "'";
+            condition = condition + " and RSM_NAME='" + ddlrsm.SelectedValue.ToString().Replace("'", "''") + "'";
         }
-        else if (ddldealercode.SelectedIndex > 0)
+        if (ddldealercode.SelectedIndex > 0)
         {
-            condition = condition + " and process_258_master.Dealer_Code=" + ddldealercode.SelectedValue.ToString();
+            condition = condition + " and process_258_master.Dealer_Code='" + ddldealercode.SelectedValue.ToString().Replace("'", "''") + "'";
         }
-        else if (ddlzone.SelectedIndex > 0)
+        if (ddlzone.SelectedIndex > 0)
         {
-            condition = condition + " and Region='" + ddlzone.SelectedValue.ToString() + "'";
+            condition = condition + " and Region='" + ddlzone.SelectedValue.ToString().Replace("'", "''") + "'";
         }
-        else if (ddllblname.SelectedIndex > 0)
+        if (ddllblname.SelectedIndex > 0)
         {
-            condition = condition + " and Supervisor_Name='" + ddllblname.SelectedValue.ToString() + "'";
+            condition = condition + " and Supervisor_Name='" + ddllblname.SelectedValue.ToString().Replace("'", "''") + "'";
         }
-        else if (ddlperiod.SelectedIndex > 0)
+        if (ddlperiod.SelectedIndex > 0)
         {
-            condition = condition + " and month(start_time)=" + ddlperiod.SelectedValue.ToString();
+            condition = condition + " and month(start_time)=" + FunctionClassObj.StringToInt(ddlperiod.SelectedValue);
 
+        }
+        if (ddlcity.SelectedIndex > 0)
+        {
+            condition = condition + " and City='" + ddlcity.SelectedValue.ToString().Replace("'", "''") + "'";
         }
         if (ddlregion.Text == "Employee Summary" || ddlregion.Text == "Dealer Summary" || ddlregion.Text == "City Summary" || ddlregion.Text == "Zone Summary" || ddlregion.Text == "RSM Summary")
         {

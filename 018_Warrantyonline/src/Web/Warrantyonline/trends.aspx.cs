@@ -139,7 +139,7 @@ public partial class Trends : MyDataPage
                                 dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 0).ToString();
                                 dtData.Rows[1][i + 1] = dtMain.Compute("SUM(SAMPLE_DATA)", "").ToString();
                             }
-                            else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")))
+                            else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")) || ddlYear.SelectedValue != DateTime.Now.ToString("yyyy"))
                             {
                                 int denominator = FunctionClassObj.StringToInt(dtMain.Compute("SUM(SAMPLE_DATA)", "MN <=" + (i + 1)).ToString());
                                 if (denominator > 0)
@@ -177,7 +177,7 @@ public partial class Trends : MyDataPage
                                 dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 2).ToString();
                                 dtData.Rows[1][i + 1] = FunctionClassObj.StringToInt(dtMain.Compute("SUM(SAMPLE_DATA)", "(Sales_Experience='1' OR Sales_Experience='2') ").ToString()).ToString();
                             }
-                            else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")))
+                            else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")) || ddlYear.SelectedValue != DateTime.Now.ToString("yyyy"))
                             {
                                 Date = Math.Round((FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(Ageing)", "(Sales_Experience='1' OR Sales_Experience='2') AND MN <=" + (i + 1)).ToString())), 2).ToString();
                                 dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 2).ToString();
@@ -211,7 +211,7 @@ public partial class Trends : MyDataPage
                             dtData.Rows[0][i + 1] = FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_Sample)", "").ToString()) > 0 ? Math.Round(((FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_" + ddlCustResponse.SelectedValue + ")", "").ToString())) * 100) / FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_Sample)", "").ToString()), 2).ToString() : "0";
                             dtData.Rows[1][i + 1] = FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_Sample)", "").ToString());
                         }
-                        else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")))
+                        else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")) || ddlYear.SelectedValue != DateTime.Now.ToString("yyyy"))
                         {
                             dtData.Rows[0][i + 1] = FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_Sample)", "MN <=" + (i + 1)).ToString()) > 0 ? Math.Round(FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_" + ddlCustResponse.SelectedValue + ")", "MN <=" + (i + 1)).ToString()) * 100 / FunctionClassObj.StringToDecimal(dtTemp.Compute("SUM(" + ddlQuestion.SelectedValue + "_Sample)", "MN <=" + (i + 1)).ToString()), 2).ToString() : "0";
                             dtData.Rows[1][i + 1] = FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(" + ddlQuestion.SelectedValue + "_Sample)", "MN <=" + (i + 1)).ToString());
@@ -244,7 +244,7 @@ public partial class Trends : MyDataPage
                                 }
                                 dtData.Rows[1][i + 1] = FunctionClassObj.StringToInt(dtMain.Compute("SUM(SAMPLE_DATA)", "(Sales_Experience='1' OR Sales_Experience='2'OR Sales_Experience='3' OR Sales_Experience='4' OR Sales_Experience='5')").ToString()).ToString();
                             }
-                            else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")))
+                            else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")) || ddlYear.SelectedValue != DateTime.Now.ToString("yyyy"))
                             {
                                 if (FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", "(Sales_Experience='1' OR Sales_Experience='2'OR Sales_Experience='3' OR Sales_Experience='4' OR Sales_Experience='5') AND MN <=" + (i + 1)).ToString()) > 0)
                                 {
