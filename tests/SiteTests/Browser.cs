@@ -123,6 +123,9 @@ public sealed class Browser
         return WebUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
     }
 
+    /// <summary>The source of the image with this id.</summary>
+    public string SourceOf(string id) => Attr(Regex.Match(Html, "<img[^>]*id=\"(?:[\\w]+_)?" + id + "\"[^>]*>").Value, "src");
+
     /// <summary>The rows of the table with this id, each as its cells' texts (header row first).</summary>
     public List<string[]> Rows(string id)
     {

@@ -17,7 +17,7 @@ public class SalesReportTests
     public void TrendsRanksDealersByNpsImpactAndDownloadsThemToExcel()
     {
         var page = Admin("/Report/Trends.aspx").Post("btnSearch", Fields("ReportType", "Top 10 Impact"));
-        // National NPS 14; impact = (14 - dealer NPS) * sample, ranked by (77 - dealer NPS) * sample.
+        // National NPS 14; impact = (14 - dealer NPS) * sample, ranked by that impact.
         Assert.Equal(new[] { "10003 114 1 16.29", "10002 28 2 4", "10001 -144 4 -20.57" },
             page.Rows("GridView1").Skip(1).Select(r => string.Join(" ", r[0], r[2], r[3], r[4])));
         var excel = page.Post("btnExcel");
@@ -27,6 +27,8 @@ public class SalesReportTests
         var dealer = Browser.SignIn("10001", "dealer@123").Get("/Report/Trends.aspx");
         Assert.Matches("<select name=\"[^\"]*Dealers\" disabled=\"disabled\"", dealer.Html);
         Assert.Equal(new[] { "10001" }, dealer.Post("btnSearch").Rows("GridView1").Skip(1).Select(r => r[0]));
+        // An area manager who picks no dealer sees only the dealers of the area.
+        Assert.Equal(new[] { "10001" }, Browser.SignIn("dom.east", "dom@123").Get("/Report/Trends.aspx").Post("btnSearch").Rows("GridView1").Skip(1).Select(r => r[0]));
     }
 
     [Fact]
@@ -46,6 +48,20 @@ public class SalesReportTests
         var page = Browser.SignIn("10001", "dealer@123").Get("/Report/bidataviewdealer.aspx");
         Assert.Equal("50", MonthValue(page, "Dealer"));
         Assert.Equal("-16.67", MonthValue(page, "National"));
+        Assert.Equal("4", page.Rows("Figures").Single(r => r[0] == "Sample by day")[1].Split(',')[DateTime.Now.Day - 1]);
+        // A hot alert of last March, closed in 5 days, shows when last year is chosen.
+        string lastYear = (DateTime.Now.Year - 1).ToString();
+        Db.Scalar("INSERT INTO Ford_Sales_Master (Master_Id, Dlr_Code, Sales_Experience, Manual_Tagging, HAOpenDate, ClosingDate, FinalHAStatus) VALUES (99, 'B10001', '2', 'No', '" + lastYear + "-03-01 09:00:00', '" + lastYear + "-03-06 09:00:00', 'Closed');" +
+            " INSERT INTO Ford_Sales_Log (Master_Id, Start_Time, CallStatus) VALUES (99, '" + lastYear + "-03-01 09:00:00', 'Validated')");
+        try
+        {
+            page.Post("btnSearch", Fields("METRICS_DLL", "TAT", "ddlYear", lastYear));
+            Assert.Equal("5", page.Rows("Figures").Single(r => r[0] == "Dealer")[1].Split(',')[2]);
+        }
+        finally
+        {
+            Db.Scalar("DELETE FROM Ford_Sales_Log WHERE Master_Id = 99; DELETE FROM Ford_Sales_Master WHERE Master_Id = 99");
+        }
     }
 
     [Fact]
@@ -56,6 +72,8 @@ public class SalesReportTests
         Assert.Equal(new[] { "Percent", "100", "0" }, page.Rows("GridView1")[1]);
         page.Post("RootCause1", Fields("RootCause1", "Sales Process"));
         Assert.Contains("Commitment Not Met", page.Html);
+        page.Post("RootCause2", Fields("RootCause2", "Commitment Not Met")).Post("btnSearch", Fields("ReportType", "Level 3"));
+        Assert.Equal(new[] { "Root Cause", "Accessories Missing" }, page.Rows("GridView1")[0]);
     }
 
     [Fact]
@@ -98,6 +116,11 @@ public class SalesReportTests
         Assert.Contains("VIN004", excel.Html);
         Assert.Contains("VIN007", excel.Html);
         Assert.DoesNotContain("<form", excel.Html);
+        // A to-date alone lists what came up to it; an area manager sees only the area's alerts.
+        var upToYesterday = Admin("/Customer Reports/CustomerReports.aspx").Post("btnSearch", Fields("ReportType", "Hot Alerts", "To_Date", DateTime.Now.AddDays(-1).ToString("dd/MM/yyyy")));
+        Assert.Empty(upToYesterday.Rows("GridView1").Skip(1));
+        var dom = Browser.SignIn("dom.east", "dom@123").Get("/Customer Reports/CustomerReports.aspx").Post("btnSearch", Fields("ReportType", "Hot Alerts"));
+        Assert.Equal(new[] { "4" }, dom.Rows("GridView1").Skip(1).Select(r => r[3]));
     }
 
     [Fact]
@@ -108,6 +131,8 @@ public class SalesReportTests
         page.Post("GridView1$ctl03$lnkReject");
         Assert.Equal("Record Updated as Rejected !!", page.TextOf("lblMsg"));
         Assert.Equal("ReOpen", Db.Scalar("SELECT FinalHAStatus FROM Lanromex_Sales_Master WHERE Full_VIN = 'LANVIN5'"));
+        // The East area manager's dealers are not the Lanromex dealer's.
+        Assert.Equal("Records Not Found !!", Browser.SignIn("dom.east", "dom@123").Get("/Customer Reports/CustomerReportsOld.aspx").Post("btnSearch").TextOf("lblMsg"));
     }
 
     [Fact]
@@ -120,6 +145,10 @@ public class SalesReportTests
         var excel = page.Post("Button2");
         Assert.Equal("Summary.xls", excel.Response.Content.Headers.ContentDisposition.FileName);
         Assert.Contains("Bina", excel.Html);
+        // A dealer cannot open another dealer's report through the PandaCode, and an area manager sees only the area's dealers.
+        var refused = Assert.ThrowsAny<Xunit.Sdk.XunitException>(() => Browser.SignIn("10001", "dealer@123").Get("/Customer Reports/SummaryReports.aspx?PandaCode=20001"));
+        Assert.Contains("answered 403", refused.Message);
+        Assert.Empty(Browser.SignIn("dom.east", "dom@123").Get("/Customer Reports/SummaryReports.aspx").Post("btnSearch").Rows("GridView1").Skip(1));
     }
 
     [Fact]

@@ -20,6 +20,9 @@ public class ServiceReportTests
         page.Post("btnSearch", Fields("txtvin", "SVIN3"));
         Assert.Single(page.Rows("GridView1").Skip(1));
         Assert.Contains("src=\"../images/Score2.png\"", page.Html);
+        page.Post("btnSearch", Fields("txtvin", "", "txtRegistartion", "REG4"));
+        Assert.Single(page.Rows("GridView1").Skip(1));
+        Assert.Contains("SVIN4", page.Html);
     }
 
     [Fact]
@@ -33,6 +36,8 @@ public class ServiceReportTests
         Assert.Equal("FilterCaseData.xls", excel.Response.Content.Headers.ContentDisposition.FileName);
         Assert.Contains("SVIN5", excel.Html);
         Assert.DoesNotContain("<form", excel.Html);
+        var byRegistration = Admin("/CustomerReportService/Customer.aspx").Post("btnSearch", Fields("ReportType", "Hot Alerts", "txtRegistartion", "REG5"));
+        Assert.Equal(new[] { "5" }, byRegistration.Rows("GridView1").Skip(1).Select(r => r[2]));
     }
 
     [Fact]
@@ -42,7 +47,13 @@ public class ServiceReportTests
         var page = Admin("/CustomerReportService/UpdateResponceRecord.aspx?MasterId=5");
         Assert.Equal("LataGill", page.TextOf("lblName"));
         page.Post("RootCause1", Fields("RootCause1", "Fairness of Charges"));
-        page.Post("btnUpdate", Fields("RootCause2", "High Labour Charges", "txtDealerRemarks", "charges explained", "ddlDisposition", "Close To Satisfaction"));
+        var form = Fields("RootCause2", "High Labour Charges", "txtDealerRemarks", "charges explained", "ddlDisposition", "Close To Satisfaction",
+            "ClosureDate", DateTime.Now.AddDays(-3).ToString("dd/MM/yyyy"));
+        page.Post("btnUpdate", form);
+        Assert.Equal("date can't be less than one day!", page.TextOf("lblMsg"));
+        Assert.Equal("", Db.Scalar("SELECT DealerRemarks FROM Process_190_Master WHERE Master_Id = 5"));
+        form["ClosureDate"] = "";
+        page.Post("btnUpdate", form);
         Assert.Equal("Record updated Sucessfully !", page.TextOf("lblMsg"));
         Assert.Equal("Fairness of Charges|charges explained|Close To Satisfaction", Db.Scalar("SELECT Root_Cause || '|' || DealerRemarks || '|' || StatusDealer FROM Process_190_Master WHERE Master_Id = 5"));
         Assert.Equal("135|0|Dealer Closure", Db.Scalar("SELECT Campaign_Id || '|' || Dialed || '|' || Call_Again_Type FROM Campaign_190_Mappign WHERE Customer_Id = 5"));
@@ -105,6 +116,16 @@ public class ServiceReportTests
         page.Post("btnsearch", Fields("ddlYear", DateTime.Now.Year.ToString()));
         // Delhi, Kolkata and Pune; the grid stays on its second page.
         Assert.Equal("Pune 2 12.5 1", string.Join(" ", page.Rows("GridView1")[1]));
+        page.Post("ddlregion", Fields("ddlregion", "Dealer Summary"));
+        Assert.Contains("id=\"ctl00_ContentPlaceHolder1_RSM\"", page.Html);
+        Assert.DoesNotContain("id=\"ctl00_ContentPlaceHolder1_City\"", page.Html);
+        var city = Admin("/ServiceSummaryReport/ServiceSummaryReport.aspx").Post("ddlregion", Fields("ddlregion", "City Summary"));
+        city.Post("btnsearch", Fields("ddlYear", DateTime.Now.Year.ToString(), "ddlcity", "Kolkata"));
+        Assert.Equal(new[] { "Kolkata 2 87.5 0" }, city.Rows("GridView1").Skip(1).Select(r => string.Join(" ", r)));
+        // Every chosen filter applies, and a name with a quote is a plain name.
+        var rsm = Admin("/ServiceSummaryReport/ServiceSummaryReport.aspx").Post("btnsearch", Fields("ddlrsm", "Meera D'Souza"));
+        Assert.Equal(new[] { "Priya 2 12.5 1" }, rsm.Rows("GridView1").Skip(1).Select(r => string.Join(" ", r)));
+        Assert.Empty(rsm.Post("btnsearch", Fields("ddlzone", "East")).Rows("GridView1").Skip(1));
     }
 
     [Fact]

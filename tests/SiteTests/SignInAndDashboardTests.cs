@@ -49,6 +49,8 @@ public class SignInAndDashboardTests
         Assert.Equal(new[] { "14", "43", "7", "3", "2", "1", "3" },
             new[] { "QTNPChart", "HotAlerts", "HASAMPLE", "HAMTD", "HAMTDOPEN", "HAMTDCLOSE", "HAMYTDTAT" }.Select(page.TextOf));
         Assert.Equal("Red", page.ValueOf("QTNPChartColor"));
+        // Last month had no survey, so both figures rose: green arrows.
+        Assert.Equal(new[] { "Images/arrow_up_green.png", "Images/arrow_up_green.png" }, new[] { "QTNPIMG", "HAIMG" }.Select(page.SourceOf));
         Assert.Equal(new[] { "Reasonable time (No %)", "14.29", "14.29" }, page.Rows("QuestionFigures")[1]);
         page.Post("btnEast");
         Assert.Equal(new[] { "50", "25", "4" }, new[] { "QTNPChart", "HotAlerts", "HASAMPLE" }.Select(page.TextOf));
@@ -70,6 +72,7 @@ public class SignInAndDashboardTests
         // 5 responses: NPS 20, hot alerts 2 / 5 = 40 %, FIRFT 3 / 5 = 60 %.
         Assert.Equal(new[] { "20", "40", "60", "5" }, new[] { "QTNPChart", "HotAlerts", "QTFIRFTChart", "HASAMPLE" }.Select(page.TextOf));
         Assert.Equal(new[] { "Service experience", "20", "20" }, page.Rows("QuestionFigures")[1]);
+        Assert.Equal(new[] { "Images/arrow_up_green.png", "Images/arrow_up_green.png" }, new[] { "QTNPIMG", "HAIMG" }.Select(page.SourceOf));
         page.Post("btnEast");
         Assert.Equal(new[] { "88", "0", "100", "2" }, new[] { "QTNPChart", "HotAlerts", "QTFIRFTChart", "HASAMPLE" }.Select(page.TextOf));
         // A DOM user's dealers have no survey in another zone.

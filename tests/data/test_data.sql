@@ -57,7 +57,7 @@ GO
 -- Service: S1, S2 East (5, 4), S3, S4 West (2 open hot alert, 5), S5 North (1, CVP customer; the service pop-up's record).
 -- NPS = (1 + 0.75 - 0.75 + 1 - 1) * 100 / 5 = 20, FIRFT 3 of 5 = 60.
 INSERT INTO Process_258_Master (Dealer_Code, Dealer_Name, Region, RSM_Name) VALUES
-('10001', 'Alpha Motors', 'East', 'Ravi Sen'), ('10002', 'Beta Cars', 'West', 'Meera Shah'), ('10003', 'Gamma Ford', 'North', 'Arjun Kapoor')
+('10001', 'Alpha Motors', 'East', 'Ravi Sen'), ('10002', 'Beta Cars', 'West', 'Meera D''Souza'), ('10003', 'Gamma Ford', 'North', 'Arjun Kapoor')
 GO
 INSERT INTO Process_164_Master (Panda_Code_Sales, City, State) VALUES ('10001', 'Kolkata', 'WB'), ('10002', 'Pune', 'MH'), ('10003', 'Delhi', 'DL')
 GO
@@ -66,12 +66,12 @@ INSERT INTO Ford_Service_Root_Cause (RootCause1, RootCause2, RootCause3) VALUES
 GO
 INSERT INTO Process_190_Master (Phone_No, Dealer_Code, DealerName, City, First_Name, Last_Name, Model, Fullvin, Full_VIN, ServiceExperience, PerformanceSA2, VehicleCollection2,
     Overall_Exp_OnBooking, Vehicle_Pickup, Dealer_Facility, Cleanliness, FRFT, FinalTagging, RO_Closed, HAOpenDate, ClosingDate, FinalHAStatus, Root_Cause, CVP_Customer,
-    Supervisor_Name, Service_Advisor_Nm, Remarks) VALUES
-('9200000001', '10001', 'Alpha Motors', 'Kolkata', 'Hari', 'Nair', 'Figo', 'SVIN1', 'SVIN1', '5', '5', '4', '5', '5', '5', '5', 'Yes', 'No', GETDATE(), NULL, NULL, NULL, NULL, 'No', 'Suresh', 'Vikram', 'fine'),
-('9200000002', '10001', 'Alpha Motors', 'Kolkata', 'Indu', 'Bose', 'Aspire', 'SVIN2', 'SVIN2', '4', '4', '4', '4', '4', '4', '4', 'Yes', 'No', GETDATE(), NULL, NULL, NULL, NULL, 'No', 'Suresh', 'Vikram', 'fine'),
-('9200000003', '10002', 'Beta Cars', 'Pune', 'Jai', 'Mehta', 'Figo', 'SVIN3', 'SVIN3', '2', '3', '1', '3', '3', '3', '3', 'No', 'No', GETDATE(), DATEADD(DAY, -1, GETDATE()), NULL, 'Open', 'Fairness of Charges', 'No', 'Priya', 'Neha', 'costly'),
-('9200000004', '10002', 'Beta Cars', 'Pune', 'Kiran', 'Joshi', 'EcoSport', 'SVIN4', 'SVIN4', '5', '5', '5', '5', '5', '5', '5', 'Yes', 'No', GETDATE(), NULL, NULL, NULL, NULL, 'No', 'Priya', 'Neha', 'fine'),
-('9200000005', '10003', 'Gamma Ford', 'Delhi', 'Lata', 'Gill', 'Figo', 'SVIN5', 'SVIN5', '1', '2', '2', '2', '2', '2', '2', 'No', 'No', GETDATE(), DATEADD(DAY, -1, GETDATE()), NULL, 'Open', NULL, 'Yes', 'Manoj', 'Ravi', 'angry')
+    Supervisor_Name, Service_Advisor_Nm, Remarks, VehRegNumber) VALUES
+('9200000001', '10001', 'Alpha Motors', 'Kolkata', 'Hari', 'Nair', 'Figo', 'SVIN1', 'SVIN1', '5', '5', '4', '5', '5', '5', '5', 'Yes', 'No', GETDATE(), NULL, NULL, NULL, NULL, 'No', 'Suresh', 'Vikram', 'fine', 'REG1'),
+('9200000002', '10001', 'Alpha Motors', 'Kolkata', 'Indu', 'Bose', 'Aspire', 'SVIN2', 'SVIN2', '4', '4', '4', '4', '4', '4', '4', 'Yes', 'No', GETDATE(), NULL, NULL, NULL, NULL, 'No', 'Suresh', 'Vikram', 'fine', 'REG2'),
+('9200000003', '10002', 'Beta Cars', 'Pune', 'Jai', 'Mehta', 'Figo', 'SVIN3', 'SVIN3', '2', '3', '1', '3', '3', '3', '3', 'No', 'No', GETDATE(), DATEADD(DAY, -1, GETDATE()), NULL, 'Open', 'Fairness of Charges', 'No', 'Priya', 'Neha', 'costly', 'REG3'),
+('9200000004', '10002', 'Beta Cars', 'Pune', 'Kiran', 'Joshi', 'EcoSport', 'SVIN4', 'SVIN4', '5', '5', '5', '5', '5', '5', '5', 'Yes', 'No', GETDATE(), NULL, NULL, NULL, NULL, 'No', 'Priya', 'Neha', 'fine', 'REG4'),
+('9200000005', '10003', 'Gamma Ford', 'Delhi', 'Lata', 'Gill', 'Figo', 'SVIN5', 'SVIN5', '1', '2', '2', '2', '2', '2', '2', 'No', 'No', GETDATE(), DATEADD(DAY, -1, GETDATE()), NULL, 'Open', NULL, 'Yes', 'Manoj', 'Ravi', 'angry', 'REG5')
 GO
 INSERT INTO Process_190_Log (Master_Id, Start_Time, CallStatus, Agent_Name, ContactPerson, Language, Call_Type) VALUES
 (1, GETDATE(), 'Complete', 'Agent Two', 'Self', 'English', 'M'), (2, GETDATE(), 'Complete', 'Agent Two', 'Self', 'English', 'M'),
