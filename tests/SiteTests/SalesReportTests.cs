@@ -11,7 +11,8 @@ public class SalesReportTests
     static Browser Admin(string path) => Browser.SignIn("admin", "admin@123").Get(path);
     static Dictionary<string, string> Fields(params string[] pairs) =>
         Enumerable.Range(0, pairs.Length / 2).ToDictionary(i => pairs[2 * i], i => pairs[2 * i + 1]);
-    static string MonthValue(Browser page, string series) => page.Rows("Figures").Single(r => r[0] == series)[1].Split(',')[Month - 1];
+    static string[] Series(Browser page, string series) => page.Rows("Figures").Single(r => r[0] == series)[1].Split(',');
+    static string MonthValue(Browser page, string series) => Series(page, series)[Month - 1];
 
     [Fact]
     public void TrendsRanksDealersByNpsImpactAndDownloadsThemToExcel()
@@ -48,7 +49,7 @@ public class SalesReportTests
         var page = Browser.SignIn("10001", "dealer@123").Get("/Report/bidataviewdealer.aspx");
         Assert.Equal("50", MonthValue(page, "Dealer"));
         Assert.Equal("-16.67", MonthValue(page, "National"));
-        Assert.Equal("4", page.Rows("Figures").Single(r => r[0] == "Sample by day")[1].Split(',')[DateTime.Now.Day - 1]);
+        Assert.Equal("4", Series(page, "Sample by day")[DateTime.Now.Day - 1]);
         // A hot alert of last March, closed in 5 days, shows when last year is chosen.
         string lastYear = (DateTime.Now.Year - 1).ToString();
         Db.Scalar("INSERT INTO Ford_Sales_Master (Master_Id, Dlr_Code, Sales_Experience, Manual_Tagging, HAOpenDate, ClosingDate, FinalHAStatus) VALUES (99, 'B10001', '2', 'No', '" + lastYear + "-03-01 09:00:00', '" + lastYear + "-03-06 09:00:00', 'Closed');" +
@@ -56,7 +57,7 @@ public class SalesReportTests
         try
         {
             page.Post("btnSearch", Fields("METRICS_DLL", "TAT", "ddlYear", lastYear));
-            Assert.Equal("5", page.Rows("Figures").Single(r => r[0] == "Dealer")[1].Split(',')[2]);
+            Assert.Equal("5", Series(page, "Dealer")[2]);
         }
         finally
         {
