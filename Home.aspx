@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/010_BelbeVo/src/BelbeVo/Home.aspx.cs" Inherits="Home" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="Home.aspx.cs" Inherits="Home" %>
 <%@ Register TagPrefix="uc" TagName="Menu" Src="~/MenuControl/MenuControl.ascx" %>
 <!DOCTYPE html>
 <html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/015_part/src/ServiceHome.aspx.cs" Inherits="ServiceHome" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="ServiceHome.aspx.cs" Inherits="ServiceHome" %>
 <%@ Register TagPrefix="uc" TagName="Menu" Src="~/MenuControl/ServiceMenu.ascx" %>
 <!DOCTYPE html>
 <html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/026_part/src/defaultservice.aspx.cs" Inherits="_Default" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="ServiceandSales.aspx.cs" Inherits="_Default" %>
 <!DOCTYPE html>
 <html>
 <head runat="server"><title>Choose a survey</title></head>

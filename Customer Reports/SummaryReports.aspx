@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/masterreport.master" CodeFile="~/027_Reports/src/source/Web/Customer/Reports/CustomerReports.aspx.cs" Inherits="Customer_Reports_CustomerReports" %>
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/masterreport.master" CodeFile="SummaryReports.aspx.cs" Inherits="Customer_Reports_CustomerReports" %>
 <asp:Content ID="Content2" ContentPlaceHolderID="head" runat="server">
 <script type="text/javascript">function EnableDisable() { if (document.readyState == "loading") { document.addEventListener("DOMContentLoaded", EnableDisable); return; } var r = document.getElementById("ctl00_ContentPlaceHolder1_ReportType"); document.getElementById("ctl00_ContentPlaceHolder1_Names").disabled = r.selectedIndex != 1; }</script>
 </asp:Content>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/020_CustomerReportService/src/CustomerReportService/UpdateResponceRecord.aspx.cs" Inherits="CustomerReportService_UpdateResponceRecord" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="UpdateResponceRecord.aspx.cs" Inherits="CustomerReportService_UpdateResponceRecord" %>
 <!DOCTYPE html>
 <html>
 <head runat="server"><title>Update service response</title></head>

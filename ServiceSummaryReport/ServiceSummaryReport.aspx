@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/masterreport.master" CodeFile="~/017_services/src/ASP/services/servicesummaryreport.aspx.cs" Inherits="ServiceSummaryReport_ServiceSummaryReport" %>
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/masterreport.master" CodeFile="ServiceSummaryReport.aspx.cs" Inherits="ServiceSummaryReport_ServiceSummaryReport" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 Summary <asp:DropDownList ID="ddlregion" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlregion_SelectedIndexChanged"><asp:ListItem>Employee Summary</asp:ListItem><asp:ListItem>Dealer Summary</asp:ListItem><asp:ListItem>City Summary</asp:ListItem><asp:ListItem>Zone Summary</asp:ListItem><asp:ListItem>RSM Summary</asp:ListItem></asp:DropDownList>
 <div id="RSM" runat="server">RSM <asp:DropDownList ID="ddlrsm" runat="server" /></div>
