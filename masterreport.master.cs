@@ -25,7 +25,7 @@ public class ReportMasterPage : System.Web.UI.MasterPage
     protected ContentPlaceHolder ContentPlaceHolder1;
     protected HtmlForm form1;
 
-    FunciotnClass functionClassObj = new FunciotnClass();
+    FunctionClass functionClassObj = new FunctionClass();
     DataTable dtTemp = new DataTable();
     string sqlString = "";
 

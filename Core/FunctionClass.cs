@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Web.UI.WebControls;
 
 // A connection string of "" means the site's own ("ConnectionString" in Web.config).
-public class FunciotnClass
+public class FunctionClass
 {
     static readonly string[] UserDateFormats = { "dd/MM/yyyy", "d/M/yyyy" };
 

@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 
 public class MyDataPage : Page
 {
-    protected FunciotnClass FunctionClassObj = new FunciotnClass();
+    protected FunctionClass FunctionClassObj = new FunctionClass();
     protected DataTable dtTemp = new DataTable();
     protected DataTable dtMain = new DataTable();
 
