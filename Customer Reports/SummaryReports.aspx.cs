@@ -63,9 +63,9 @@ public partial class Customer_Reports_CustomerReports : MyDataPage, IRequiresSes
 
     public void BindYear(ref DropDownList ddl)
     {
-        int FinancalYead = 2015; int CurrentYear = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
-        ddl.Items.Add(FinancalYead.ToString());
-        for (int k = 2015; k < CurrentYear; k++)
+        int FirstYear = 2015; int CurrentYear = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
+        ddl.Items.Add(FirstYear.ToString());
+        for (int k = FirstYear; k < CurrentYear; k++)
             ddl.Items.Add(Convert.ToString(k + 1));
     }
 

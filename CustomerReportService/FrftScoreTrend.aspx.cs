@@ -23,9 +23,9 @@ public partial class CustomerReportService_FrftScoreTrend : MyDataPage
     public void BindYear(ref DropDownList ddl)
     {
         int iYearFrom = 2015;
-        int iToday = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
+        int iYearTo = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
         ddl.Items.Add(iYearFrom.ToString());
-        for (int i = 2015; i < iToday; i++)
+        for (int i = iYearFrom; i < iYearTo; i++)
         {
 
             ddl.Items.Add((i + 1).ToString());

@@ -28,7 +28,7 @@ public partial class CustomerReportService_RootCauseLevel1 : MyDataPage
         int FromYear = 2015;
         int ToYear = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
         ddl.Items.Add(FromYear.ToString());
-        for (int i = 2015; i < ToYear; i++)
+        for (int i = FromYear; i < ToYear; i++)
         {
             
             ddl.Items.Add((i + 1).ToString());

@@ -21,10 +21,10 @@ public partial class Trends : MyDataPage
     }
     public void BindYear(ref DropDownList ddl)
     {
-        int FirstDate = 2015;
-        int LastDate = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
-        ddl.Items.Add(FirstDate.ToString());
-        for (int i = 2015; LastDate > i; i++)
+        int FirstYear = 2015;
+        int LastYear = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
+        ddl.Items.Add(FirstYear.ToString());
+        for (int i = FirstYear; LastYear > i; i++)
         {
             ddl.Items.Add((i + 1).ToString());
         }

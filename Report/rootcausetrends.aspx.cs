@@ -28,7 +28,7 @@ public partial class Trends : MyDataPage
         int minYear = 2015;//Default Minimum Year
         int maxYear = Convert.ToInt32(DateTime.Now.ToString("yyyy"));
         ddl.Items.Add(minYear.ToString());
-        for (int i = 2015; i < maxYear; i++)
+        for (int i = minYear; i < maxYear; i++)
         {
             ddl.Items.Add((i + 1).ToString());
         }

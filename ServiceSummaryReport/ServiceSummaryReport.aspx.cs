@@ -38,7 +38,7 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
         Int32 i = startYear;
         int lastyear = Convert.ToInt32(System.DateTime.Now.ToString("yyyy"));
         ddl.Items.Add(startYear.ToString());
-        for(i = 2015; i <lastyear; i++)
+        for(i = startYear; i <lastyear; i++)
         {
             ddl.Items.Add((i+1).ToString());
         }
