@@ -106,7 +106,7 @@ public partial class Trends : MyDataPage
             {
                 for (int i = 0; i <= 11; i++)
                 {
-                    string Date = "";
+                    string Figure = "";
                     if (ReportType.SelectedIndex <= 2 || ReportType.SelectedIndex == 4)
                     {
                         if (ddlChartType.SelectedItem.Text == "MTD")
@@ -135,8 +135,8 @@ public partial class Trends : MyDataPage
                         {
                             if (ddlChartType.SelectedItem.Text == "MTD")
                             {
-                                Date = (((FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", " Sales_Experience='1' OR Sales_Experience='2'").ToString()) * 100) / FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", "").ToString()))).ToString();
-                                dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 0).ToString();
+                                Figure = (((FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", " Sales_Experience='1' OR Sales_Experience='2'").ToString()) * 100) / FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", "").ToString()))).ToString();
+                                dtData.Rows[0][i + 1] = Figure = Math.Round(FunctionClassObj.StringToDecimal(Figure), 0).ToString();
                                 dtData.Rows[1][i + 1] = dtMain.Compute("SUM(SAMPLE_DATA)", "").ToString();
                             }
                             else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")) || ddlYear.SelectedValue != DateTime.Now.ToString("yyyy"))
@@ -144,8 +144,8 @@ public partial class Trends : MyDataPage
                                 int denominator = FunctionClassObj.StringToInt(dtMain.Compute("SUM(SAMPLE_DATA)", "MN <=" + (i + 1)).ToString());
                                 if (denominator > 0)
                                 {
-                                    Date = ((FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", " (Sales_Experience='1' OR Sales_Experience='2') AND MN <=" + (i + 1)).ToString()) * 100) / denominator).ToString();
-                                    dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 0).ToString();
+                                    Figure = ((FunctionClassObj.StringToDecimal(dtMain.Compute("SUM(SAMPLE_DATA)", " (Sales_Experience='1' OR Sales_Experience='2') AND MN <=" + (i + 1)).ToString()) * 100) / denominator).ToString();
+                                    dtData.Rows[0][i + 1] = Figure = Math.Round(FunctionClassObj.StringToDecimal(Figure), 0).ToString();
                                     dtData.Rows[1][i + 1] = denominator;
                                 }
                                 else
@@ -173,14 +173,14 @@ public partial class Trends : MyDataPage
                         {
                             if (ddlChartType.SelectedItem.Text == "MTD")
                             {
-                                Date = Math.Round((FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(Ageing)", "(Sales_Experience='1' OR Sales_Experience='2')").ToString())), 2).ToString();
-                                dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 2).ToString();
+                                Figure = Math.Round((FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(Ageing)", "(Sales_Experience='1' OR Sales_Experience='2')").ToString())), 2).ToString();
+                                dtData.Rows[0][i + 1] = Figure = Math.Round(FunctionClassObj.StringToDecimal(Figure), 2).ToString();
                                 dtData.Rows[1][i + 1] = FunctionClassObj.StringToInt(dtMain.Compute("SUM(SAMPLE_DATA)", "(Sales_Experience='1' OR Sales_Experience='2') ").ToString()).ToString();
                             }
                             else if (i < Convert.ToInt32(DateTime.Now.ToString("MM")) || ddlYear.SelectedValue != DateTime.Now.ToString("yyyy"))
                             {
-                                Date = Math.Round((FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(Ageing)", "(Sales_Experience='1' OR Sales_Experience='2') AND MN <=" + (i + 1)).ToString())), 2).ToString();
-                                dtData.Rows[0][i + 1] = Date = Math.Round(FunctionClassObj.StringToDecimal(Date), 2).ToString();
+                                Figure = Math.Round((FunctionClassObj.StringToDecimal(dtMain.Compute("AVG(Ageing)", "(Sales_Experience='1' OR Sales_Experience='2') AND MN <=" + (i + 1)).ToString())), 2).ToString();
+                                dtData.Rows[0][i + 1] = Figure = Math.Round(FunctionClassObj.StringToDecimal(Figure), 2).ToString();
 
                                 dtData.Rows[1][i + 1] = FunctionClassObj.StringToInt(dtMain.Compute("SUM(SAMPLE_DATA)", "(Sales_Experience='1' OR Sales_Experience='2') AND MN <=" + (i + 1)).ToString());
                             }
