@@ -108,10 +108,8 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
     {
         String Sqlstr = String.Empty;
         String condition = string.Empty;
-        string str1 = string.Empty;
-        string aas1 = String.Empty;
+        string summaryCondition = String.Empty;
 
-        Sqlstr = "";
         TrendName.Text = ddlregion.Text;
         condition = condition + " and year(start_time)=" + FunctionClassObj.StringToInt(ddlYear.Text);
         if (ddlrsm.SelectedIndex > 0)
@@ -141,10 +139,9 @@ public partial class ServiceSummaryReport_ServiceSummaryReport : MyDataPage
         }
         if (ddlregion.Text == "Employee Summary" || ddlregion.Text == "Dealer Summary" || ddlregion.Text == "City Summary" || ddlregion.Text == "Zone Summary" || ddlregion.Text == "RSM Summary")
         {
-            aas1 = string.Empty;
-            aas1 = condition;
-        }; 
-        Sqlstr = "EXEC sp_ServiceSummaryReport '" + ddlregion.Text.Replace("'", "''") + "','" + aas1.Replace("'", "''") + "'";
+            summaryCondition = condition;
+        }
+        Sqlstr = "EXEC sp_ServiceSummaryReport '" + ddlregion.Text.Replace("'", "''") + "','" + summaryCondition.Replace("'", "''") + "'";
         dtdata = FunctionClassObj.GetData("", Sqlstr);
         GridView1.DataSource = dtdata;
         GridView1.DataBind();       
