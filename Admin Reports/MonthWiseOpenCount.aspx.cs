@@ -91,10 +91,10 @@ public class Admin_Reports_MonthWiseOpenCount : MyDataPage, IRequiresSessionStat
 
     protected void lnkMasterId_Click(object sender, EventArgs e)
     {
-        LinkButton lnl = ((LinkButton)sender);
-        if (lnl != null)
+        LinkButton lnk = (LinkButton)sender;
+        if (lnk != null)
         {
-            ScriptManager.RegisterClientScriptBlock(this, GetType(), "Add Remarks", "window.open('UpdateRecord.aspx?MasterId=" + lnl.CommandArgument + "','','width=1200px,height=800px,scrollbars=1')", true);
+            ScriptManager.RegisterClientScriptBlock(this, GetType(), "Add Remarks", "window.open('UpdateRecord.aspx?MasterId=" + lnk.CommandArgument + "','','width=1200px,height=800px,scrollbars=1')", true);
         }
     }
 }
