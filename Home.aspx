@@ -14,7 +14,7 @@
 <asp:LinkButton ID="btnNorth" runat="server" Text="North" CssClass="blue_button_right2" OnClick="btnNational_Click" />
 <asp:LinkButton ID="btnSouth" runat="server" Text="South" CssClass="blue_button_right2" OnClick="btnNational_Click" />
 </div>
-<div id="DealerDiv" runat="server">Ranking: <asp:Label ID="DlrRankingcOUNTRY" runat="server" /> <asp:Label ID="DlrRankingczONE" runat="server" /></div>
+<div id="DealerDiv" runat="server">Ranking: <asp:Label ID="DlrRankingCountry" runat="server" /> <asp:Label ID="DlrRankingZone" runat="server" /></div>
 <table>
 <tr><td>NPS</td><td><div id="QTNPChart" runat="server" class="chart"></div><asp:HiddenField ID="QTNPChartColor" runat="server" /> <asp:Image ID="QTNPIMG" runat="server" /></td></tr>
 <tr><td>Hot alerts %</td><td><div id="HotAlerts" runat="server" class="chart"></div><asp:HiddenField ID="HotAlertsColor" runat="server" /> <asp:Image ID="HAIMG" runat="server" /></td></tr>

@@ -200,10 +200,10 @@ public partial class Home : MyDataPage
             dtTemp = FunctionClassObj.GetData("", query);
             if (dtTemp.Rows.Count > 0)
             {
-                DlrRankingcOUNTRY.Text = "(" + FunctionClassObj.StringToInt(dtTemp.Compute("MAX(RANKNOCountry)", "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"])).ToString()).ToString()) + " out of " + dtTemp.Rows.Count + " in country)";
+                DlrRankingCountry.Text = "(" + FunctionClassObj.StringToInt(dtTemp.Compute("MAX(RANKNOCountry)", "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"])).ToString()).ToString()) + " out of " + dtTemp.Rows.Count + " in country)";
                 if (FunctionClassObj.FilterRecords(dtTemp, "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"]))).Rows.Count > 0)
                 {
-                    DlrRankingczONE.Text = "(" + FunctionClassObj.StringToInt(dtTemp.Compute("MAX(RANKNOZONE)", "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"]))).ToString()).ToString() + " out of " + dtTemp.Compute("count(Region)", "Region='" + FunctionClassObj.FilterRecords(dtTemp, "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"]))).Rows[0]["Region"].ToString() + "'" + "") + " in region)";
+                    DlrRankingZone.Text = "(" + FunctionClassObj.StringToInt(dtTemp.Compute("MAX(RANKNOZONE)", "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"]))).ToString()).ToString() + " out of " + dtTemp.Compute("count(Region)", "Region='" + FunctionClassObj.FilterRecords(dtTemp, "Panda_Code_Sales=" + (Request.QueryString["PandaCode"] != null ? Request.QueryString["PandaCode"].ToString() : Convert.ToString(Session["AreaDealers"]))).Rows[0]["Region"].ToString() + "'" + "") + " in region)";
 
                 }
             }

@@ -61,7 +61,7 @@ public class SignInAndDashboardTests
     {
         var page = Browser.SignIn("10001", "dealer@123").Get("/Home.aspx");
         Assert.Equal("50", page.TextOf("QTNPChart"));
-        Assert.Equal("(1 out of 1 in country)", page.TextOf("DlrRankingcOUNTRY"));
+        Assert.Equal("(1 out of 1 in country)", page.TextOf("DlrRankingCountry"));
         Assert.DoesNotContain("id=\"AdminDiv\"", page.Html);
     }
 
