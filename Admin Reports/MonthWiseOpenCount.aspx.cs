@@ -60,16 +60,16 @@ public class Admin_Reports_MonthWiseOpenCount : MyDataPage, IRequiresSessionStat
             }
             else
             {
-                GridView GridView2 = new GridView();
-                GridView2.DataSource = FunctionClassObj.GetData("", sSQL);
-                GridView2.DataBind();
-                if (GridView2.Rows.Count <= 0)
+                GridView dgExport = new GridView();
+                dgExport.DataSource = FunctionClassObj.GetData("", sSQL);
+                dgExport.DataBind();
+                if (dgExport.Rows.Count <= 0)
                 {
                     lblMsg.Text = "No. Record found !!";
                 }
                 else
                 {
-                    ExportData(GridView2, "Data.xls", "Excel");
+                    ExportData(dgExport, "Data.xls", "Excel");
                 }
             }
         }

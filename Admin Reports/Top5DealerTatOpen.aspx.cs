@@ -146,17 +146,17 @@ public partial class Admin_Reports_Top5DealerTatOpen : MyDataPage
             }
             else
             {
-                GridView GridView2 = new GridView();
-                GridView2.DataSource = FunctionClassObj.GetData("", sSQL);
-                GridView2.DataBind();
+                GridView dgExport = new GridView();
+                dgExport.DataSource = FunctionClassObj.GetData("", sSQL);
+                dgExport.DataBind();
 
-                if (GridView2.Rows.Count <= 0)
+                if (dgExport.Rows.Count <= 0)
                 {
                     lblMsg.Text = "No. Record found !!";
                     return;
                 }
 
-                ExportData(GridView2, "Data.xls", "Excel");
+                ExportData(dgExport, "Data.xls", "Excel");
             }
 
         }

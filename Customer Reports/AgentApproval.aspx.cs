@@ -89,10 +89,10 @@ public partial class Customer_Reports_CustomerReports : MyDataPage
         }
         else
         {
-            GridView GridView1 = new GridView();
-            GridView1.DataSource = FunctionClassObj.GetData("", sSQL);
-            GridView1.DataBind();
-            ExportData(GridView1, "Data.xls", "Excel");
+            GridView dgExport = new GridView();
+            dgExport.DataSource = FunctionClassObj.GetData("", sSQL);
+            dgExport.DataBind();
+            ExportData(dgExport, "Data.xls", "Excel");
         }
     }
 
