@@ -66,10 +66,10 @@ public class Customer_Reports_UpdateRecord : MyDataPage
             GetData();
             ClosureDate_CalendarExtender.StartDate = DateTime.Now.AddDays(-1);
             ClosureDate_CalendarExtender.EndDate = DateTime.Now.AddDays(1);
-            FunctionClassObj.BindDropDown(ref RootCause1, "", "SELECT DISTINCT Root_Cause,Root_Cause from ford_root_cause_master ORDER BY 1"); //set root causeDropDownListlist data
+            FunctionClassObj.BindDropDown(ref RootCause1, "", "SELECT DISTINCT Root_Cause,Root_Cause from ford_root_cause_master ORDER BY 1"); //set root cause list data
         }
     }
-    private void GetData()  //method for GetData data Ford Sales Master
+    private void GetData()  //method to get the Ford Sales Master data
     {
         dtTemp = FunctionClassObj.GetData("", "select TOP 1 Ford_Sales_Master.Phone_NO,M_Fname,M_Lname,Sales_Experience,CONVERT(VARCHAR,Delivery_Date,103) Delivery_Date,Reasonable_Time,Knowledge,Overall_Delivery,Promised,Delivery_Timeline,Clean_Condtion,Comitment,Payment_Experience,Loan_Taken,CONVERT(VARCHAR,HAOpenDate,103)HAOpenDate,FinalHAStatus,Remarks,HARemarks,Full_VIN,Model  from Ford_Sales_Master JOIN Ford_Sales_Log ON Ford_Sales_Master.Master_Id=Ford_Sales_Log.Master_Id where CallStatus IN('Validated','Ni Validated') AND Ford_Sales_Log.Master_Id=" + FunctionClassObj.StringToInt(Request.QueryString["MasterId"].ToString()) + " ORDER BY Start_Time ");
         if (dtTemp.Rows.Count > 0)
