@@ -282,6 +282,7 @@ public partial class Trends : MyDataPage
                 dtData.Columns.Add("Status");
                 dtData.Columns.Add("Busy").DefaultValue = "0";
                 dtData.Columns.Add("Call Back").DefaultValue = "0";
+                dtData.Columns.Add("Complaint").DefaultValue = "0";
                 dtData.Columns.Add("No Response").DefaultValue = "0";
                 dtData.Columns.Add("Not Available").DefaultValue = "0";
                 dtData.Columns.Add("Not Reachable").DefaultValue = "0";
@@ -305,6 +306,7 @@ public partial class Trends : MyDataPage
 
                 avgjan.Value = dtData.Rows[0]["Busy"].ToString() == "" ? "0" : dtData.Rows[0]["Busy"].ToString();
                 avgfeb.Value = dtData.Rows[0]["Call Back"].ToString() == "" ? "0" : dtData.Rows[0]["Call Back"].ToString();
+                avgmar.Value = dtData.Rows[0]["Complaint"].ToString() == "" ? "0" : dtData.Rows[0]["Complaint"].ToString();
                 avgapr.Value = dtData.Rows[0]["NDNC Registered"].ToString() == "" ? "0" : dtData.Rows[0]["NDNC Registered"].ToString();
                 avgmay.Value = dtData.Rows[0]["NI Not Validated"].ToString() == "" ? "0" : dtData.Rows[0]["NI Not Validated"].ToString();
                 avgjun.Value = dtData.Rows[0]["No Response"].ToString() == "" ? "0" : dtData.Rows[0]["No Response"].ToString();

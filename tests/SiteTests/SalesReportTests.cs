@@ -83,6 +83,19 @@ public class SalesReportTests
         var page = Admin("/Report/WarrantyTrends.aspx").Post("btnSearch", Fields("ddlChartType", "YTD"));
         Assert.Equal("43", page.Rows("GridView1")[1][Month]);
         Assert.Equal("7", page.Rows("GridView1")[2][Month]);
+        // Non contact: one busy and one complaint call; every status counted in the total has its column.
+        Db.Scalar("INSERT INTO Ford_Sales_Master (Master_Id, Dlr_Code) VALUES (97, 'B10001'), (98, 'B10001');" +
+            " INSERT INTO Ford_Sales_Log (Master_Id, Start_Time, CallStatus, CallType) VALUES (97, datetime('now'), 'Busy', 'OUT'), (98, datetime('now'), 'Complaint', 'OUT')");
+        try
+        {
+            page.Post("btnSearch", Fields("ReportType", "Non Contact"));
+            Assert.Equal(new[] { "Percent", "50", "0", "50", "0", "0", "0", "0", "0", "0", "100" }, page.Rows("GridView1")[1]);
+            Assert.Equal("50", page.ValueOf("avgmar"));
+        }
+        finally
+        {
+            Db.Scalar("DELETE FROM Ford_Sales_Log WHERE Master_Id IN (97, 98); DELETE FROM Ford_Sales_Master WHERE Master_Id IN (97, 98)");
+        }
     }
 
     [Fact]
