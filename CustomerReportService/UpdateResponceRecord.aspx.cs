@@ -24,7 +24,7 @@ public partial class CustomerReportService_UpdateResponceRecord : MyDataPage
 
         void DisplayData()
         {
-            dtTemp = FunctionClassObj.GetData("", "SELECT First_Name +''+ Last_Name Name,Fullvin,model,CVP_Customer,Phone_No,Remarks,ServiceExperience,PerformanceSA2,VehicleCollection2,FRFT,''POSTValidation ,HARemarks,RO_Closed,HAOpenDate,Service_Advisor_Nm,new_name,new_number,* FROM Process_190_master WHERE Master_Id=" + FunctionClassObj.StringToInt(Request.QueryString["MasterId"].ToString()));
+            dtTemp = FunctionClassObj.GetData("", "SELECT First_Name +' '+ Last_Name Name,Fullvin,model,CVP_Customer,Phone_No,Remarks,ServiceExperience,PerformanceSA2,VehicleCollection2,FRFT,''POSTValidation ,HARemarks,RO_Closed,HAOpenDate,Service_Advisor_Nm,new_name,new_number,* FROM Process_190_master WHERE Master_Id=" + FunctionClassObj.StringToInt(Request.QueryString["MasterId"].ToString()));
             if (dtTemp.Rows.Count > 0)
             {
                 lblName.Text = dtTemp.Rows[0]["Name"].ToString();

@@ -45,7 +45,7 @@ public class ServiceReportTests
     {
         Assert.Equal("Master Id not Found !!", Admin("/CustomerReportService/UpdateResponceRecord.aspx").TextOf("lblMsg"));
         var page = Admin("/CustomerReportService/UpdateResponceRecord.aspx?MasterId=5");
-        Assert.Equal("LataGill", page.TextOf("lblName"));
+        Assert.Equal("Lata Gill", page.TextOf("lblName"));
         page.Post("RootCause1", Fields("RootCause1", "Fairness of Charges"));
         var form = Fields("RootCause2", "High Labour Charges", "txtDealerRemarks", "charges explained", "ddlDisposition", "Close To Satisfaction",
             "ClosureDate", DateTime.Now.AddDays(-3).ToString("dd/MM/yyyy"));
