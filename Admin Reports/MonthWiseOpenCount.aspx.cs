@@ -32,7 +32,7 @@ public class Admin_Reports_MonthWiseOpenCount : MyDataPage, IRequiresSessionStat
             if (Request.QueryString["PandaCode"] != null)
                 return;
 
-            if (Session["UserType"].ToString() == "ADMIN" || Session["UserType"].ToString() == "DEALER")
+            if (Convert.ToString(Session["UserType"]) == "ADMIN" || Convert.ToString(Session["UserType"]) == "DEALER")
             {
                 GetData("Show");
             }

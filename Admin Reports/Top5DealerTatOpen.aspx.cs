@@ -28,7 +28,7 @@ public partial class Admin_Reports_Top5DealerTatOpen : MyDataPage
             {
                 return;
             }
-            if (Session["UserType"].ToString() == "ADMIN" || Session["UserType"].ToString() == "DEALER")
+            if (Convert.ToString(Session["UserType"]) == "ADMIN" || Convert.ToString(Session["UserType"]) == "DEALER")
             {
                 GetData("Show");
             }

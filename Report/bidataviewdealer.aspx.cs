@@ -27,7 +27,7 @@ public class Trends : MyDataPage
         {
             BindYear(ref ddlYear);
             FunctionClassObj.SelectDropDown(ref ddlYear, System.DateTime.Now.ToString("yyyy"));
-            if (Session["UserType"].ToString() == "ADMIN" || Session["UserType"].ToString() == "DEALER")
+            if (Convert.ToString(Session["UserType"]) == "ADMIN" || Convert.ToString(Session["UserType"]) == "DEALER")
             {
                 FunctionClassObj.BindDropDown(ref ddlDealer, "", @"SELECT DISTINCT Panda_Code_Sales,Full_Dealer_Name FROM Ford_Dealer_Master ORDER BY 1");
                 if (Session["UserType"].ToString() == "DEALER")
@@ -37,7 +37,7 @@ public class Trends : MyDataPage
                     GetData();
                 }
             }
-            else if (Session["UserType"].ToString() == "DOM")
+            else if (Convert.ToString(Session["UserType"]) == "DOM")
             {
                 FunctionClassObj.BindDropDown(ref ddlDealer, "", @"SELECT DISTINCT Panda_Code_Sales,Full_Dealer_Name FROM Ford_Dealer_Master WHERE Panda_Code_Sales IN (" + Session["AreaDealers"].ToString() + ") ORDER BY 1");
             }

@@ -50,6 +50,7 @@ public class SalesReportTests
         Assert.Equal("50", MonthValue(page, "Dealer"));
         Assert.Equal("-16.67", MonthValue(page, "National"));
         Assert.Equal("4", Series(page, "Sample by day")[DateTime.Now.Day - 1]);
+        Assert.EndsWith("/LoginMessage.aspx", Browser.SignIn("10001", "dealer@123").WithoutSession().Get("/Report/bidataviewdealer.aspx").Url);
         // A hot alert of last March, closed in 5 days, shows when last year is chosen.
         string lastYear = (DateTime.Now.Year - 1).ToString();
         Db.Scalar("INSERT INTO Ford_Sales_Master (Master_Id, Dlr_Code, Sales_Experience, Manual_Tagging, HAOpenDate, ClosingDate, FinalHAStatus) VALUES (99, 'B10001', '2', 'No', '" + lastYear + "-03-01 09:00:00', '" + lastYear + "-03-06 09:00:00', 'Closed');" +

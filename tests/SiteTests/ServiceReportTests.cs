@@ -134,6 +134,7 @@ public class ServiceReportTests
         var page = Admin("/Admin Reports/Top5DealerTatOpen.aspx");
         Assert.Equal(new[] { "East", "DlrName Count Tat", "Alpha Motors 1 2" }, page.Rows("GridView1").Select(r => string.Join(" ", r)));
         Assert.Equal(new[] { "National", "DlrName Count Tat", "Alpha Motors 1 2", "Gamma Ford 1 1" }, page.Rows("GridView5").Select(r => string.Join(" ", r)));
+        Assert.EndsWith("/LoginMessage.aspx", Browser.SignIn("admin", "admin@123").WithoutSession().Get("/Admin Reports/Top5DealerTatOpen.aspx").Url);
     }
 
     [Fact]
@@ -141,5 +142,7 @@ public class ServiceReportTests
     {
         var rows = Admin("/Admin Reports/MonthWiseOpenCount.aspx").Rows("GridView1");
         Assert.Equal(new[] { Month.ToString(), "3", "2", DateTime.Now.Year.ToString() }, rows[1]);
+        // A signed-in user whose session has ended is sent to the login message, not shown an error.
+        Assert.EndsWith("/LoginMessage.aspx", Browser.SignIn("admin", "admin@123").WithoutSession().Get("/Admin Reports/MonthWiseOpenCount.aspx").Url);
     }
 }
