@@ -62,6 +62,17 @@ public class SignInAndDashboardTests
         var page = Browser.SignIn("10001", "dealer@123").Get("/Home.aspx");
         Assert.Equal("50", page.TextOf("QTNPChart"));
         Assert.Equal("(1 out of 1 in country)", page.TextOf("DlrRankingCountry"));
+        // Three unrated surveys of another dealer give it no place in the ranking.
+        Db.Scalar("INSERT INTO Ford_Sales_Master (Master_Id, Dlr_Code) VALUES (94, 'B10002'), (95, 'B10002'), (96, 'B10002');" +
+            " INSERT INTO Ford_Sales_Log (Master_Id, Start_Time, CallStatus) VALUES (94, datetime('now'), 'NI Validated'), (95, datetime('now'), 'NI Validated'), (96, datetime('now'), 'NI Validated')");
+        try
+        {
+            Assert.Equal("(1 out of 1 in country)", Browser.SignIn("10001", "dealer@123").Get("/Home.aspx").TextOf("DlrRankingCountry"));
+        }
+        finally
+        {
+            Db.Scalar("DELETE FROM Ford_Sales_Log WHERE Master_Id IN (94, 95, 96); DELETE FROM Ford_Sales_Master WHERE Master_Id IN (94, 95, 96)");
+        }
         Assert.DoesNotContain("id=\"AdminDiv\"", page.Html);
     }
 
