@@ -89,6 +89,7 @@ public partial class Customer_Reports_CustomerReports : MyDataPage
 
         if (sType == "Show")
         {
+            lblMsg.Text = "";
             GridView1.Columns[1].Visible = true;
             GridView1.DataSource = dtTemp = FunctionClassObj.GetData("", sProc);
             GridView1.DataBind();

@@ -141,8 +141,11 @@ public class SalesReportTests
     [Fact]
     public void CustomerReportsOldListsDissatisfiedAlertsAndRejects()
     {
-        var page = Admin("/Customer Reports/CustomerReportsOld.aspx").Post("btnSearch");
+        var page = Admin("/Customer Reports/CustomerReportsOld.aspx");
+        Assert.Equal("Records Not Found !!", page.Post("btnSearch", Fields("VIN", "NOVIN")).TextOf("lblMsg"));
+        page.Post("btnSearch", Fields("VIN", ""));
         Assert.Equal(new[] { "LANVIN3", "LANVIN5" }, page.Rows("GridView1").Skip(1).Select(r => r[6]));
+        Assert.Equal("", page.TextOf("lblMsg"));
         page.Post("GridView1$ctl03$lnkReject");
         Assert.Equal("Record Updated as Rejected !!", page.TextOf("lblMsg"));
         Assert.Equal("ReOpen", Db.Scalar("SELECT FinalHAStatus FROM Lanromex_Sales_Master WHERE Full_VIN = 'LANVIN5'"));

@@ -20,8 +20,10 @@ public class ServiceReportTests
         page.Post("btnSearch", Fields("txtvin", "SVIN3"));
         Assert.Single(page.Rows("GridView1").Skip(1));
         Assert.Contains("src=\"../images/Score2.png\"", page.Html);
+        Assert.Equal("No. Record found !!", page.Post("btnSearch", Fields("txtvin", "NOVIN")).TextOf("lblMsg"));
         page.Post("btnSearch", Fields("txtvin", "", "txtRegistartion", "REG4"));
         Assert.Single(page.Rows("GridView1").Skip(1));
+        Assert.Equal("", page.TextOf("lblMsg"));
         Assert.Contains("SVIN4", page.Html);
     }
 
