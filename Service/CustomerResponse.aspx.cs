@@ -57,7 +57,7 @@ public partial class Service_CustomerResponse  : MyDataPage
             if (txtphonenumber.Text != "") { filter = filter + " And Phone_No='" + txtphonenumber.Text.Trim().Replace("'", "''") + "'"; }
 
 
-            lblMsg.Text = string.Empty;
+            lblMsg.Text = "";
 
             query = "SELECT  Process_190_master.Master_Id,Process_190_master.Phone_No,VehiclesaleDate,RO_Closed,HAOpenDate,ClosingDate,RO_Open,AlternatePhone1,AlternatePhone2,"
                  + "Fullvin,Dealer_Code,DealerName,Process_190_master.City,First_Name,Last_Name,Model,QuestionMandatory,ServiceExperience,PerformanceSA2,VehicleCollection2,FRFT,"
